@@ -1,0 +1,9 @@
+namespace STAR.Net.Packet {
+  public class WaitForSkillRequest {
+    public WaitForSkillRequest() { }
+
+    public PacketSignature Signature {
+      get {return PacketSignature.WaitForSkillRequest;}
+    }
+  }
+}

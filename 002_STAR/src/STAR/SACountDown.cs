@@ -1,0 +1,25 @@
+using STAR;
+using STAR.UI;
+
+namespace STAR
+{
+	namespace AI
+	{
+		/// <summary>
+		/// Battle countdown
+		/// </summary>
+		public class SACountDown : ISimpleAction
+		{
+			private int _amount;
+			public SACountDown(int amount)
+			{
+				_amount = amount;
+			}
+			
+			public void DoAction()
+			{
+				PhoneUIFunctions.Battle.StartCountDown(_amount);
+			}
+		}
+	}
+}
