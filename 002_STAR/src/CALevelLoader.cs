@@ -10,7 +10,6 @@ using STAR.AI;
 using STAR.Battle;
 using STAR.Camera;
 using STAR.Config;
-using STAR.DataBuff;
 using STAR.Entity;
 using STAR.Net;
 using STAR.Player;
@@ -263,7 +262,7 @@ public class CALevelLoader : MonoBehaviour
 				PlayerBase p = PlayerManager.Instance[forceid];
 				// In networked play, force 0 entities are spawned only by the server, so a client
 				// does not make duplicates.
-				if (!SinglePlay && forceid == 0 && CANewConnector.Mode != ModeType.SERVER)
+				if (!SinglePlay && forceid == 0 && CANewConnector.Mode != ModeType.MASTER)
 				{
 					break;
 				}
@@ -287,7 +286,7 @@ public class CALevelLoader : MonoBehaviour
 						float npcdist = (npcdir == ERunDirection.Forward) ? 
 							(float.Parse(rd["position"])) :
 							(npcpath._distance - float.Parse(rd["position"]));
-						NPCEntity npc = p.SpawnNPC(npcid, npclevel, true, true, npcpath, npcdir, npcdist);
+						NPCEntity npc = p.SpawnNPC(npcid, npclevel, true, true, npcpath, npcdir, npcdist, false);
 						npc.Show();
 						npc.EnterSleep();
 						break;
@@ -316,7 +315,7 @@ public class CALevelLoader : MonoBehaviour
 						else
 						{
 							Slot slot;
-							if (CANewConnector.Mode == ModeType.SERVER) slot = PathManagerEx.Instance.FindSlot("LeftHome");
+							if (CANewConnector.Mode == ModeType.MASTER) slot = PathManagerEx.Instance.FindSlot("LeftHome");
 							else slot = PathManagerEx.Instance.FindSlot("RightHome");
 							PathEx path = PathManagerEx.Instance[slot.path];
 							home = p.SpawnHome(uint.Parse(rd["id"]), path, slot.dir, slot.distance);
@@ -349,7 +348,7 @@ public class CALevelLoader : MonoBehaviour
 						else
 						{
 							Slot slot;
-							if (CANewConnector.Mode == ModeType.SERVER) slot = PathManagerEx.Instance.FindSlot("LeftHero");
+							if (CANewConnector.Mode == ModeType.MASTER) slot = PathManagerEx.Instance.FindSlot("LeftHero");
 							else slot = PathManagerEx.Instance.FindSlot("RightHero");
 							PathEx path = PathManagerEx.Instance[slot.path];
 							hero = p.SpawnHero(heroid, path, slot.dir, slot.distance);

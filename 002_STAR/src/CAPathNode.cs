@@ -35,12 +35,12 @@ public class CAPathNode : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Left cycles the chosen child and any other direction cycles the chosen parent, wrapping to 0
+	/// Forward cycles the chosen child and any other direction cycles the chosen parent, wrapping to 0
 	/// at the end of the list.
 	/// </summary>
 	public void Switch(ERunDirection dir)
 	{
-		if (dir == ERunDirection.Left) {
+		if (dir == ERunDirection.Forward) {
 			if (++defaultChild == children.Count)
 				defaultChild = 0;
 		} else {

@@ -7,7 +7,7 @@ using STAR.Util;
 
 public class CAPathSwitch : MonoBehaviour 
 {
-	public Config.PathEx path;
+	public STAR.Config.PathEx path;
 	public bool leftPlayer;
 	public Transform handler;
 	

@@ -127,7 +127,7 @@ public class ShowFPS : MonoBehaviour
 	{
 		try
 		{
-			PlayerManager.Instance.Main.SpawnNPC(223003);//TrainX
+			PlayerManager.Instance.Main.SpawnNPC(223003, 0, true, true);//TrainX
 		}
 		catch (Exception)
 		{
@@ -142,7 +142,7 @@ public class ShowFPS : MonoBehaviour
 	{
 		try
 		{
-			PlayerManager.Instance.Opponent.SpawnNPC(223003);//TrainX
+			PlayerManager.Instance.Opponent.SpawnNPC(223003, 0, true, true);//TrainX
 		}
 		catch (Exception)
 		{

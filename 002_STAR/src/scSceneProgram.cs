@@ -2,7 +2,6 @@ using STAR;
 using STAR.AI;
 using STAR.Camera;
 using STAR.Config;
-using STAR.DataType;
 using STAR.Entity;
 using STAR.Input;
 using STAR.Player;
@@ -113,7 +112,7 @@ public class scSceneProgram : MonoBehaviour, IDragListener
 		// In single-player or non-networked play, switches go on paths with more than one child, 2
 		// units left of the last segment's back end. Otherwise they go on paths with more than one
 		// parent, 2 units right of the first segment's front.
-		if (Singleton<PlayerManager>.Instance.Main is SinglePlayer || CANewConnector.Mode == EMode.NET_EC_NONE)
+		if (Singleton<PlayerManager>.Instance.Main is SinglePlayer || CANewConnector.Mode == STAR.Net.ModeType.MASTER)
 		{
 			for (int k = 0; k < Singleton<PathManagerEx>.Instance.Count; k++)
 			{

@@ -3,9 +3,7 @@ using UI;
 using STAR;
 using System;
 using STAR.Player;
-using STAR.Service.Reflection;
 using STAR.Net.Packet;
-using PlayerInfo = STAR.Player.Base.Player;
 
 namespace PhoneUIFunctions
 {

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using STAR;
-using STAR.CA;
 using STAR.Player;
 using UI;
 using UnityEngine;

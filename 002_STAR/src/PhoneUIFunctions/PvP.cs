@@ -3,12 +3,9 @@ using UI;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using STAR;
-using STAR.CA;
 using System;
 using STAR.Battle;
 using STAR.Player;
-using STAR.Player.Base;
-using STAR.Service.Reflection;
 using STAR.Net.Packet;
 
 namespace PhoneUIFunctions

@@ -1,11 +1,8 @@
 using UnityEngine;
 using UI;
 using STAR;
-using STAR.CA;
 using STAR.Battle;
 using STAR.Player;
-using STAR.Player.Base;
-using STAR.Service.Reflection;
 using STAR.Net.Packet;
 
 namespace PhoneUIFunctions

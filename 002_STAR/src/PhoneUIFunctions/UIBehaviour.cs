@@ -1,6 +1,4 @@
 using STAR;
-using STAR.Tutorials;
-using STAR.UI;
 using STAR.Util;
 using System;
 using System.Collections;

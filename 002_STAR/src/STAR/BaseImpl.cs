@@ -318,14 +318,14 @@ namespace STAR
                 var c = EntityFactory.Instance.CreateMine(id, this);
                 // relDist is counted from the lane end the side runs from. For example, with a
                 // path of 100, FromEnd and relDist 30, the entity sits at absolute distance 70.
-                this._CreateAndBind(c, path, dir, dir == ERunDirection.FromBegin ? relDist : path._distance - relDist);
+                this._CreateAndBind(c, path, dir, dir == ERunDirection.Forward ? relDist : path._distance - relDist);
                 return c;
             }
 
             public virtual ArsenalEntity SpawnArsenal(uint id, int level, PathEx path, ERunDirection dir, float relDist)
             {
                 var c = EntityFactory.Instance.CreateArsenal(id, this, level);
-                this._CreateAndBind(c, path, dir, dir == ERunDirection.FromBegin ? relDist : path._distance - relDist);
+                this._CreateAndBind(c, path, dir, dir == ERunDirection.Forward ? relDist : path._distance - relDist);
                 this.Arsenal = c;
                 c.Character.AddComponent<CAArsenalLabel>().who = c;
                 return c;

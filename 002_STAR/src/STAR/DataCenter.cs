@@ -74,7 +74,7 @@ namespace STAR
         private List<Scene> _scenes= new List<Scene>(10);
 		private Dictionary<uint, string> _strings = new Dictionary<uint, string>();
 		private Dictionary<uint, PortraitGroup> _portraits = new Dictionary<uint, PortraitGroup>();
-        private List<Battle> _pvpBattles = new List<Battle>(5);
+        private List<Res.Battle> _pvpBattles = new List<Res.Battle>(5);
 
 		public class PortraitGroup
 		{
@@ -198,7 +198,7 @@ namespace STAR
                     string config = rd["config"];
                     string icon = rd["picture"];
 
-                    Battle b = new Battle(name, config, string.Empty, string.Empty, string.Empty, icon);
+                    Res.Battle b = new Res.Battle(name, config, string.Empty, string.Empty, string.Empty, icon);
 
                     _pvpBattles.Add(b);
                 }
@@ -339,7 +339,7 @@ namespace STAR
 						scene.name = rd["name"];
                         // The battle array length comes from "count"; _ProcessScene writes by
                         // index, so more battle elements than count throw.
-                        scene.battles = new Battle[int.Parse(rd["count"])];
+                        scene.battles = new Res.Battle[int.Parse(rd["count"])];
 
                         _ProcessScene(rd, ref scene);
 
@@ -818,7 +818,7 @@ namespace STAR
 			return (_strings == null || !_strings.ContainsKey(id)) ? "NO STR" : _strings[id];
 		}
 
-        public Battle FindPVPBattle(int index)
+        public Res.Battle FindPVPBattle(int index)
         { 
             // Out-of-range indices fall back to the first battle; with no battles loaded the
             // fallback itself throws.

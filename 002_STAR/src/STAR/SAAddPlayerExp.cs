@@ -1,4 +1,3 @@
-using STAR.UI;
 
 namespace STAR
 {

@@ -1,5 +1,4 @@
 using STAR;
-using STAR.UI;
 
 namespace STAR
 {

@@ -418,9 +418,9 @@ namespace STAR
                     return;
                 }
 
-                // The neutral side is driven locally only in Proxy mode. Otherwise it mirrors the
+                // The neutral side is driven locally only on the host (MASTER). Otherwise it mirrors the
                 // remote peer.
-                if (CANewConnector.Mode == CANewConnector.EMode.Proxy)
+                if (CANewConnector.Mode == STAR.Net.ModeType.MASTER)
                 {
                     this._neutral = new LocalPlayer(false);
                 }

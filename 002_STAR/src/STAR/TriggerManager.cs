@@ -16,8 +16,8 @@ namespace STAR
 		/// </summary>
 		public class TriggerManager : Singleton<TriggerManager>
 		{
-			private List<LinkedList<ITrigger>> m_lNormalTriggers = new List<LinkedList<ITrigger>>((int)NormalTriggerType.NormalTriggerTypeCount);
-			private List<LinkedList<ITrigger>> m_lBattleTriggers = new List<LinkedList<ITrigger>>((int)BattleTriggerType.BattleTriggerTypeCount);//Battle triggers
+			private List<LinkedList<ITrigger>> m_lNormalTriggers = new List<LinkedList<ITrigger>>((int)NormalTriggerType.Count);
+			private List<LinkedList<ITrigger>> m_lBattleTriggers = new List<LinkedList<ITrigger>>((int)BattleTriggerType.Count);//Battle triggers
 			
 			/// <summary>
 			/// Register coded script
@@ -26,9 +26,9 @@ namespace STAR
 	
 			public TriggerManager()
 			{
-				for (int ii = 0; ii < (int)NormalTriggerType.NormalTriggerTypeCount; ++ii)
+				for (int ii = 0; ii < (int)NormalTriggerType.Count; ++ii)
 					m_lNormalTriggers.Add(new LinkedList<ITrigger>());
-				for (int ii = 0; ii < (int)BattleTriggerType.BattleTriggerTypeCount; ++ii)
+				for (int ii = 0; ii < (int)BattleTriggerType.Count; ++ii)
 					m_lBattleTriggers.Add(new LinkedList<ITrigger>());
 				
 				_CodedTriggerRegister.Add("Class1", Class1.Register);
@@ -45,7 +45,7 @@ namespace STAR
 	        /// </summary>
 	        public ITrigger Find(string name)
 	        {
-	            for (int ii = 0; ii < (int)BattleTriggerType.BattleTriggerTypeCount; ++ii)
+	            for (int ii = 0; ii < (int)BattleTriggerType.Count; ++ii)
 	            {
 	                for (LinkedListNode<ITrigger> node = m_lBattleTriggers[ii].First; node != null; node = node.Next)
 	                {
@@ -161,7 +161,7 @@ namespace STAR
 				ActivedTrigger = null;
 				for (int ii = 0; ii < m_lNormalTriggers.Count; ++ii)
 				{
-					if (ii == (int)NormalTriggerType.TimerTrigger)
+					if (ii == (int)NormalTriggerType.Timer)
 					{
 	                    for (LinkedListNode<ITrigger> node = m_lNormalTriggers[ii].First; node != null; node = node.Next)
 	                    {
@@ -182,7 +182,7 @@ namespace STAR
 				ActivedTrigger = null;
 				for (int ii = 0; ii < m_lBattleTriggers.Count; ++ii)
 				{
-					if (ii == (int)BattleTriggerType.TimerTrigger)
+					if (ii == (int)BattleTriggerType.Timer)
 					{
 	                    for (LinkedListNode<ITrigger> node = m_lBattleTriggers[ii].First; node != null; node = node.Next)
 	                    {
@@ -203,7 +203,7 @@ namespace STAR
 	            for (int ii = 0; ii < m_lBattleTriggers.Count; ++ii)
 	            {
 	                // Stop all the timers
-	                if (ii == (int)BattleTriggerType.TimerTrigger)
+	                if (ii == (int)BattleTriggerType.Timer)
 	                {
 	                    for (LinkedListNode<ITrigger> node = m_lBattleTriggers[ii].First; node != null; node = node.Next)
 	                    {

@@ -73,7 +73,7 @@ namespace UI
                 // reports to a parent ButtonGroup, so the group's selection stays unchanged.
                 if (null != m_eEvent)
                 {
-                    m_eEvent();
+                    m_eEvent.Invoke();
                 }
                 else if (Parent is ButtonGroup)
                 {//若不是按钮组里的按钮，就不需要OnSelectChanged了

@@ -42,7 +42,7 @@ namespace UI
             // 当选定的时候调用m_eEvent
             if (m_eEvent != null)
             {
-                m_eEvent();
+                m_eEvent.Invoke();
             }
         }
         public virtual int SelectedIndex

@@ -110,7 +110,7 @@ namespace UI
                 else  // 如果有控件组， 则OnSelectChanged中已经调用了m_eEvent，所以此处不需要。否则会调用两次 m_eEvent
                     if (m_eEvent != null)
                     {
-                        m_eEvent();
+                        m_eEvent.Invoke();
                     }
             }
         }

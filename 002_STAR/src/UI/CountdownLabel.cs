@@ -42,7 +42,7 @@ namespace UI
                     // last shown text stays.
                     if (m_eEvent != null)
                     {
-                        m_eEvent();
+                        m_eEvent.Invoke();
                     }
                 }
             }

@@ -160,9 +160,9 @@ namespace UI
 			
 			if (m_bBeingDragged)
 			{
-				if (m_eDragEvents[(int)EDragEventIndex.End] != null)
+				if (m_eDragEvents[(int)DragEventType.DragEnd] != null)
 				{
-					m_eDragEvents[(int)EDragEventIndex.End].Invoke();
+					m_eDragEvents[(int)DragEventType.DragEnd].Invoke();
 				}
 				
 				m_bBeingDragged = false;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using STAR;
-using STAR.AssetManager;
 
 namespace UI
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using STAR;
-using STAR.AssetManager;
 using STAR.Sound;
 
 namespace UI

@@ -1,7 +1,6 @@
 using UnityEngine;
 using STAR;
 using STAR.Sound;
-using STAR.AssetManager;
 
 namespace UI
 {

@@ -58,7 +58,7 @@ namespace UI
                         //引发事件
                         if (m_eEvent != null)
                         {
-                            m_eEvent();
+                            m_eEvent.Invoke();
                         }
                     }
                 }

@@ -134,7 +134,7 @@ namespace UI
                 m_fProgress = fResult;
                 if (m_eEvent != null)
                 {
-                    m_eEvent();
+                    m_eEvent.Invoke();
                 }
             }
         }

@@ -48,7 +48,7 @@ namespace UI
 
                 if (m_eEvent != null)
                 {
-                    m_eEvent();
+                    m_eEvent.Invoke();
                 }
             }
         }

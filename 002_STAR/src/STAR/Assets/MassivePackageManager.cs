@@ -15,10 +15,10 @@ namespace STAR.Assets
         public MassivePackageManager(int limit)
         {
             _loading_limit = limit;
-            // EPackageState.Size must follow the last real state so that every state value indexes
+            // EPackageState._ELEM_COUNT_ must follow the last real state so that every state value indexes
             // a list.
-            _state_packages = new List<LinkedList<IPackage>>((int)EPackageState.Size);
-            for (int i = 0; i < (int)EPackageState.Size; i++)
+            _state_packages = new List<LinkedList<IPackage>>((int)EPackageState._ELEM_COUNT_);
+            for (int i = 0; i < (int)EPackageState._ELEM_COUNT_; i++)
                 _state_packages.Add(new LinkedList<IPackage>());
         }
 
@@ -38,7 +38,7 @@ namespace STAR.Assets
 
         public bool Contains(IPackage package)
         {
-            for (int i = 0; i < (int)EPackageState.Size; i++)
+            for (int i = 0; i < (int)EPackageState._ELEM_COUNT_; i++)
             {
                 if (_state_packages[i].Contains(package))
                     return true;

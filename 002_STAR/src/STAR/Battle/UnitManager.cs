@@ -54,7 +54,7 @@ namespace STAR.Battle
 			{
 				if (PlayerManager.Data.ActiveSlot.entityConfig[i].id == unit.uiID)
 				{
-					NPCEntity entity = PlayerManager.Instance.Main.SpawnNPC(unit.uiID, PlayerManager.Data.ActiveSlot.entityConfig[i].level);
+					NPCEntity entity = PlayerManager.Instance.Main.SpawnNPC(unit.uiID, PlayerManager.Data.ActiveSlot.entityConfig[i].level, false, false);
 
 					if (entity != null)
 					{					

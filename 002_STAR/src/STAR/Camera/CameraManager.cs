@@ -451,7 +451,7 @@ namespace STAR.Camera
 		
 		bool IAffector.Update()
 		{
-			_dura -= Time.deltaTime;
+			_dura -= UnityEngine.Time.deltaTime;
 			
 			// The shake amplitude is size multiplied by the time left, so it fades to zero. For
 			// example, size 2 with 0.5 s left gives radius 1.

@@ -70,8 +70,8 @@ namespace STAR.Config
 			for (var i = 0; i < _segments.Length; ++i)
 			{
 				var seg = _segments[i];
-				var _f = Camera.main.WorldToScreenPoint(seg._front);
-				var _b = Camera.main.WorldToScreenPoint(seg._back);
+				var _f = UnityEngine.Camera.main.WorldToScreenPoint(seg._front);
+				var _b = UnityEngine.Camera.main.WorldToScreenPoint(seg._back);
 				if (vScreen.x >= _f.x && vScreen.x <= _b.x)
 				{
 					var dist = (vScreen - _f).magnitude + (vScreen - _b).magnitude;
@@ -81,7 +81,7 @@ namespace STAR.Config
 						// re-measured along x. The world distance therefore follows world x, not
 						// screen x.
 						lerp = (vScreen.x - _f.x)/(_b.x - _f.x);
-						var vPoint = Camera.main.ScreenToWorldPoint(Vector3.Lerp(_f, _b, lerp));
+						var vPoint = UnityEngine.Camera.main.ScreenToWorldPoint(Vector3.Lerp(_f, _b, lerp));
 						var _lerp = (vPoint.x - seg._front.x) / (seg._back.x - seg._front.x);
 						var pos = seg._distance * _lerp;
 						// Upline is true when the point is at or above either endpoint on screen.
@@ -109,15 +109,15 @@ namespace STAR.Config
 			for (int i = 0; i < _segments.Length; ++i)
 			{
 				Segment seg = _segments[i];
-				var _f = Camera.main.WorldToScreenPoint(seg._front);
-				var _b = Camera.main.WorldToScreenPoint(seg._back);
+				var _f = UnityEngine.Camera.main.WorldToScreenPoint(seg._front);
+				var _b = UnityEngine.Camera.main.WorldToScreenPoint(seg._back);
 				if (vScreen.x >= _f.x && vScreen.x <= _b.x)
 				{
 					var dist = (vScreen - _f).magnitude + (vScreen - _b).magnitude;
 					if (dist < fake_dist)
 					{
 						var lerp = (vScreen.x - _f.x) / (_b.x - _f.x);
-						targetPoint = Camera.main.ScreenToWorldPoint(Vector3.Lerp(_f, _b, lerp));
+						targetPoint = UnityEngine.Camera.main.ScreenToWorldPoint(Vector3.Lerp(_f, _b, lerp));
 						var _lerp = (targetPoint.x - seg._front.x) / (seg._back.x - seg._front.x);
 						float pos = seg._distance * _lerp;
 						fake_dist = dist;

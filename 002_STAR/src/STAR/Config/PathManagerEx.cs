@@ -476,7 +476,7 @@ namespace STAR.Config
 		private bool _Filter(int myForce, Entity.Entity val, CommonSkillData skillData)
 		{
 			// ForceID 0 is neutral regardless of myForce.
-			ForceFlags flags = val.ForceID == 0 ? ForceFlags.Neutral : val.ForceID == myForce ? ForceFlags.Team : ForceFlags.Opponent;
+			ForceFlags flags = val.ForceID == 0 ? ForceFlags.Neutral : val.ForceID == myForce ? ForceFlags.Friend : ForceFlags.Enemy;
 
 			// Every one of the four masks must overlap; one empty intersection rejects the entity.
 			if ( ( flags & skillData.force ) == 0 ||

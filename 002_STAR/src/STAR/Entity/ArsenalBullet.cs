@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using STAR.Res;
-using STAR.Info;
 using STAR.Config;
 using STAR.Player;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using STAR.Res;
-using STAR.Info;
 using STAR.Config;
 
 namespace STAR.Entity

@@ -1,6 +1,5 @@
 using UnityEngine;
 using STAR.Config;
-using STAR.Info;
 using STAR.Time;
 
 namespace STAR.Entity

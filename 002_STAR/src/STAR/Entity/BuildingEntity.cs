@@ -1,5 +1,4 @@
 using UnityEngine;
-using STAR.Info;
 using STAR.Config;
 using STAR.Res;
 

@@ -9,7 +9,7 @@ namespace STAR.Entity
     /// </summary>
     public class DriveOffController : IEntityController
     {
-        public DriveOffController(float distance, float speed, float height, float flat, Info.Entity val)
+        public DriveOffController(float distance, float speed, float height, float flat, Entity val)
         {
             _fulldistance = distance;
             _distance = 0;

@@ -1,6 +1,5 @@
 using STAR.Config;
 using STAR.Player;
-using STAR.Info;
 
 
 namespace STAR.Entity

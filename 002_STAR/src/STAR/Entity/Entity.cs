@@ -87,7 +87,7 @@ namespace STAR.Entity
             {
                 _property.Scale = value;
                 
-                if (_dir == ERunDirection.Left)
+                if (_dir == ERunDirection.Forward)
                 {
                     // The model faces left at 270 degrees and right at 90, with x scale mirrored
                     // between 0.5 and -0.5; y and z take the unit's scale.
@@ -109,7 +109,7 @@ namespace STAR.Entity
             set
             {
                 _dir = value;
-                if (value == ERunDirection.Left)
+                if (value == ERunDirection.Forward)
                 {
                     _root.transform.rotation = Quaternion.AngleAxis(270, Vector3.up);
                     _root.transform.localScale = new Vector3(0.5f, _property.Scale, _property.Scale);
@@ -293,7 +293,7 @@ namespace STAR.Entity
             {
                 Vector3 MyLocation = _root.transform.position;
                 
-                float CameraX = Camera.main.transform.position.x;
+                float CameraX = UnityEngine.Camera.main.transform.position.x;
 
                 if (Mathf.Abs(MyLocation.x - CameraX) > 25.0f)
                 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using STAR.Config;
 using STAR.Player;
-using STAR.Training;
 namespace STAR.Entity
 {
     /// <summary>
@@ -83,7 +82,7 @@ namespace STAR.Entity
 
 				// Facing is shown by the sign of the X scale (0.5 or -0.5) together with a yaw of
 				// 270 or 90 degrees; Direction uses the same rule.
-				if (_dir == ERunDirection.FW)
+				if (_dir == ERunDirection.Forward)
 				{
                     _root.transform.rotation = __fwdRot;
                     _root.transform.localScale = new Vector3(0.5f, value, value);
@@ -104,7 +103,7 @@ namespace STAR.Entity
         
         protected PathEx _path = null;
 
-        protected ERunDirection _dir = ERunDirection.FW;
+        protected ERunDirection _dir = ERunDirection.Forward;
 		
 		public virtual ERunDirection Direction
 		{
@@ -117,7 +116,7 @@ namespace STAR.Entity
 			    _dir = value;
 				float scale = _data.levelData[_level].property.Scale;
 
-				if (value == ERunDirection.FW)
+				if (value == ERunDirection.Forward)
 				{
                     _root.transform.rotation = __fwdRot;
                     _root.transform.localScale = new Vector3(0.5f, scale, scale);
@@ -171,7 +170,7 @@ namespace STAR.Entity
 	    {
 	        // Distance counted from the end the unit is walking toward. For example, on a 10-unit
 	        // path running BW at absolute 3, this gives 7.
-	        get { return (Direction == ERunDirection.FW ? _tPathDistRO : _path._distance - _tPathDistRO); }
+	        get { return (Direction == ERunDirection.Forward ? _tPathDistRO : _path._distance - _tPathDistRO); }
 	    }
 		public virtual void SetAbsPathDist(float dist)
         {
@@ -217,7 +216,7 @@ namespace STAR.Entity
 				_tPathDistRO = _path._segments[_segment]._base + _segDist;
                 if (_root != null)
                 {
-				if(_dir == ERunDirection.FW)
+				if(_dir == ERunDirection.Forward)
 				{
 					_root.transform.rotation = __fwdRot;
 				}
@@ -265,7 +264,7 @@ namespace STAR.Entity
 					_segDist = value - dist;
 				}
 				_tPathDistRO = _path._segments[_segment]._base + _segDist;
-				if(_dir == ERunDirection.FW)
+				if(_dir == ERunDirection.Forward)
 				{
 					_root.transform.rotation = __fwdRot;
 				}
@@ -293,11 +292,11 @@ namespace STAR.Entity
                 if (_path == value) return;
                 if (_path != null)
                 {
-                    _path.RemoveStaticEntity(this);
+                    _path.RemoveDynamicEntity((Entity)this);
                 }
                 if (value != null)
                 {
-                    value.AddStaticEntity(this);
+                    value.AddDynamicEntity((Entity)this);
                 }
                 _path = value;
 			} 
@@ -354,7 +353,7 @@ namespace STAR.Entity
 
 		public virtual void DoWalkByDistance(float distance, int force, ERunDirection dir)
 		{
-			if (dir == ERunDirection.FW)
+			if (dir == ERunDirection.Forward)
 			{
                 // Forward movement carries any overshoot into the next path. For example, at 8 on
                 // a 10-unit path, walking 5 gives 13, so the unit ends at 3 on the selected path.
@@ -430,9 +429,9 @@ namespace STAR.Entity
 
         public static bool ValidateState(Entity who, Entity recv, CommonSkillData data)
 		{
-			// The receiver is classed as Neutral, as Blue when it is on the sender's force, or Red
+			// The receiver is classed as Neutral, as Friend when it is on the sender's force, or Enemy
 			// otherwise. Each of its flag groups must overlap the skill's mask.
-			ForceFlags senderFlag = (recv.ForceID == ((int)ELoyalForceID.NEUTRAL) ? ForceFlags.Neutral : (recv.ForceID == who.ForceID ? ForceFlags.Blue : ForceFlags.Red));
+			ForceFlags senderFlag = (recv.ForceID == DataCenter.FORCE_NEUTRAL ? ForceFlags.Neutral : (recv.ForceID == who.ForceID ? ForceFlags.Friend : ForceFlags.Enemy));
 
 			if ((senderFlag & data.force) == 0)
 			{

@@ -1,5 +1,4 @@
 using STAR.Config;
-using STAR.Info;
 using UnityEngine;
 
 namespace STAR.Entity
@@ -42,7 +41,7 @@ namespace STAR.Entity
 
         private void _OnDamageRecv(EntityBase who, EntityEventArgs args)
         {
-            var e = who as Info.Entity;
+            var e = who as Entity;
             // Only Attack damage is reflected. The reflected hit is Spell damage, so two
             // reflecting units cannot bounce damage back and forth forever.
             if (e.LastDamageType == EDamageType.Attack)
@@ -55,9 +54,9 @@ namespace STAR.Entity
 
         private void _OnEnemyFound(EntityBase who, EntityEventArgs args)
         {
-            var e = who as Info.Entity;
+            var e = who as Entity;
             e.EnterStopMode();
-            e.CrossAnimation("attack_01", UnityEngine.WrapMode.Loop);
+            e.CrossAnimation("attack_01", UnityEngine.WrapMode.Loop, 0f);
         }
 
         public IBuffInstance NewInstance(Entity recv, Entity sender)

@@ -3,7 +3,6 @@ using UnityEngine;
 using STAR.Res;
 using STAR.Player;
 using STAR.Time;
-using STAR.Remote;
 using STAR.Util;
 
 namespace STAR.Entity

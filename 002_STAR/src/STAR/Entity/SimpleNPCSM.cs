@@ -5,8 +5,6 @@ using STAR.Player;
 using STAR.Entity;
 using STAR.AI;
 
-using STAR.Asset;
-using STAR.Animation;
 
 namespace STAR.Entity
 {
@@ -80,7 +78,7 @@ protected override void UpdateSpawn (float deltaTime)
 		
 		uint bornPreBuffID = entity._data.levelData[entity.Level].preBuffID;
         // The level's pre-buff is applied to the entity itself before it appears.
-        entity.Owner.SyncCreateBuff(bornPreBuffID, entity, entity);
+        entity.Owner.SyncCreateBuff(bornPreBuffID, entity, entity, 1f);
 		
 		// Units with a parent skip the fade-in and go straight to Ready.
 		if((entity as NPCEntity).Parent != null)

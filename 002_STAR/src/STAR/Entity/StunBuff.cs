@@ -1,5 +1,4 @@
 using STAR.Config;
-using STAR.Info;
 using STAR.Time;
 
 namespace STAR.Entity

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using STAR.Res;
-using STAR.Info;
 using STAR.Config;
 using STAR.Player;
 
@@ -92,7 +91,7 @@ namespace STAR.Entity
 
             // Single-target skills hit only the target and may apply a linked buff at linkChance.
             // Other skills damage an area around the target's path distance.
-            if(_skill.data.rangeType == ERangeType.R_Single)
+            if(_skill.data.rangeType == ESkillRangeType.Single)
             {
                 _target.NewEffect(_skill.data.hitArtObjectEffect, 0);
                 _skill.ApplyActiveEffect(_target);

@@ -3,7 +3,6 @@ using System.IO;
 using System.Xml;
 using System.Collections.Generic;
 using STAR.Config;
-using STAR.Map;
 using STAR.Player;
 using STAR.Util;
 
@@ -1045,9 +1044,9 @@ namespace STAR.Entity
 			{
 				_property.Scale = value;
 	
-				// Facing anything other than Right1 mirrors the model by negating the x scale.
+				// Facing anything other than Forward mirrors the model by negating the x scale.
 				// Scale and Direction must both keep to this rule.
-				if (_dir == ERunDirection.Right1)
+				if (_dir == ERunDirection.Forward)
 				{
 					_root.transform.localScale = new Vector3(value, value, value);
 				}
@@ -1070,7 +1069,7 @@ namespace STAR.Entity
 				// this setter agree on the mirroring.
 				_dir = value;
 
-                if (value == ERunDirection.Right1)
+                if (value == ERunDirection.Forward)
 				{
 					_root.transform.localScale = new Vector3(
 						_property.Scale, _property.Scale, _property.Scale);
@@ -1102,7 +1101,7 @@ namespace STAR.Entity
 			{
 				_property.Scale = value;
 
-				if (_dir == ERunDirection.Right1)
+				if (_dir == ERunDirection.Forward)
 				{
 					_root.transform.localScale = new Vector3(value, value, value);
 				}
@@ -1123,7 +1122,7 @@ namespace STAR.Entity
 			{
 				_dir = value;
 
-				if (value == ERunDirection.Right1)
+				if (value == ERunDirection.Forward)
 				{
 					_root.transform.localScale = new Vector3(
 						_property.Scale, _property.Scale, _property.Scale);

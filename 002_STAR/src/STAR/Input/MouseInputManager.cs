@@ -54,7 +54,7 @@ namespace STAR.Input {
             if(Input.GetMouseButtonDown(0))
             {
                 m_v3LastMouseDownPosition = Input.mousePosition;
-                m_fLastMouseDownTime = Time.time;
+                m_fLastMouseDownTime = UnityEngine.Time.time;
             }
             else if(Input.GetMouseButtonUp(0))
             {
@@ -65,7 +65,7 @@ namespace STAR.Input {
                     m_bDragging = false;
                 }
                 m_v3LastMouseUpPosition = Input.mousePosition;
-                m_fLastMouseUpTime = Time.time;
+                m_fLastMouseUpTime = UnityEngine.Time.time;
                 // A release at the last click's position within 0.5 s of that click counts as a
                 // double click; otherwise the release may count as a single click.
                 if (!(m_v3LastClickPosition == m_v3LastMouseUpPosition &&
@@ -79,7 +79,7 @@ namespace STAR.Input {
                         m_fLastMouseUpTime - m_fLastMouseDownTime < m_fMouseDownUpInterval)
                     {
                         m_v3LastClickPosition = m_v3LastMouseUpPosition;
-                        m_fLastClickTime = Time.time;
+                        m_fLastClickTime = UnityEngine.Time.time;
                         Click(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y), 0);
                     }
                 }

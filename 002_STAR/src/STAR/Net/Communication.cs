@@ -69,7 +69,7 @@ namespace STAR.Net
             // Any earlier connection is stopped before a new one is made, so only one is ever
             // active.
             Stop();
-            if (layer == LayerType.WiFi)
+            if (layer == LayerType.WIFI)
             {
                 WiFi wifi = new WiFi();
                 wifi.PostMessageAction = OnRcvMsg;

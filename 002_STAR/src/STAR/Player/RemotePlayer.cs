@@ -1,12 +1,6 @@
-using MessageBuf;
-using STAR.Ai;
 using STAR.Config;
-using STAR.Effect;
 using STAR.Entity;
-using STAR.Frame;
-using MsgpackWrapper;
 using STAR.Net;
-using STAR.UI;
 using UnityEngine;
 
 namespace STAR.Player

@@ -1,14 +1,9 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using STAR.Ai;
 using STAR.Config;
-using STAR.Data;
 using STAR.Entity;
-using STAR.UI;
 using UnityEngine;
-using STAR.Physics;
 using STAR.Time;
-using STAR.Effect;
 
 namespace STAR.Player
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameTool;
 using UnityEngine;
 
 namespace STAR.Res

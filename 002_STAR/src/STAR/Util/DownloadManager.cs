@@ -23,7 +23,7 @@ namespace STAR.Util
         {
             // A path that is missing or not a TextAsset leaves res null, so reading text then
             // throws.
-            TextAsset res = Resources.Load(path) as TextAsset;
+            UnityEngine.TextAsset res = Resources.Load(path) as UnityEngine.TextAsset;
             return res.text;
         }
     }

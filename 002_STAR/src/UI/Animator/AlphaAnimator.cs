@@ -76,7 +76,7 @@ namespace UI.Animator
                 {
                     m_bEnd = true;
                     if (m_eEvent != null)
-                        m_eEvent();
+                        m_eEvent.Invoke();
                     return;
                 }
 

@@ -24,7 +24,7 @@ namespace STAR.Net.Packet {
             UnityEngine.Debug.Log(string.Format("Network:{0}", _mapIndex));
 
             // 观察者只能观察
-            if (PhoneUIFunctions.PvP.Mode == PhoneUIFunctions.PvP.EPvPModeOption.Watch) return;
+            if (PhoneUIFunctions.PvP.Mode == STAR.Net.ModeType.MASTER) return;
             PhoneUIFunctions.PvPPrepare.SetMap(_mapIndex);
         }
 
@@ -60,7 +60,7 @@ namespace STAR.Net.Packet {
         public void Process() {
             UnityEngine.Debug.Log(string.Format("Network:{0}", _name));
 
-            if (PhoneUIFunctions.PvP.Mode == PhoneUIFunctions.PvP.EPvPModeOption.Watch) {
+            if (PhoneUIFunctions.PvP.Mode == STAR.Net.ModeType.MASTER) {
                 PhoneUIFunctions.PvPPrepare.SetRightPlayerName(_name);
             }
             else {
@@ -106,7 +106,7 @@ namespace STAR.Net.Packet {
                        ? PhoneUIFunctions.PvPPrepare.PlayerStatus.Ready
                        : PhoneUIFunctions.PvPPrepare.PlayerStatus.NotReady;
 
-            if (PhoneUIFunctions.PvP.Mode == PhoneUIFunctions.PvP.EPvPModeOption.Watch) {
+            if (PhoneUIFunctions.PvP.Mode == STAR.Net.ModeType.MASTER) {
                 PhoneUIFunctions.PvPPrepare.SetRightPlayerStatus(status);
             }
             else {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using STAR.Entity;
-using STAR.Scene;
 using STAR.Config;
 using STAR.Player;
 using STAR.Util;

@@ -1,6 +1,5 @@
 using System.IO;
 using UnityEngine;
-using STAR.Scene;
 using STAR.Config;
 namespace STAR.Net.Packet {
   public class SyncBattleState : IPacketData {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using STAR.Scene;
 namespace STAR.Net.Packet {
   public class SyncNetState : IPacketData {
     int _code = 0;
