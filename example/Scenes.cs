@@ -1,0 +1,46 @@
+using UnityEngine;
+
+namespace Example
+{
+    /// <summary>The scenes that Unity would load: the boot scene and the battle (art) scenes.</summary>
+    public static class Scenes
+    {
+        /// <summary>Builds the boot scene and hooks the battle scenes to Application.LoadLevelAdditiveAsync.</summary>
+        public static void BuildBoot()
+        {
+            PlayerLoop.SceneLoader = BuildBattle;
+            PlayerLoop.BuildScene(delegate
+            {
+                GameObject camera = new GameObject("Main Camera");
+                camera.tag = "MainCamera";
+                camera.AddComponent<Camera>();
+                new GameObject("_CharacterCamera").AddComponent<Camera>();
+
+                GameObject sound = new GameObject("_UISound");
+                sound.AddComponent<AudioSource>();
+                sound.AddComponent<UISounds>();
+
+                GameObject entry = new GameObject("_MainEntry");
+                entry.AddComponent<MainEntry>();
+                entry.AddComponent<MainEntryOnce>().globalCamera = camera.GetComponent<Camera>();
+                entry.AddComponent<UIBehaviour>();
+                entry.AddComponent<InputBehaviour>();
+                entry.AddComponent<ShowFPS>();
+            });
+        }
+
+        /// <summary>A battle scene of any name: the program with its camera and its music.</summary>
+        public static void BuildBattle(string name)
+        {
+            GameObject scene = new GameObject(name);
+            scene.AddComponent<AudioSource>();
+
+            GameObject camera = new GameObject("SceneCamera");
+            camera.tag = "MainCamera";
+            camera.transform.parent = scene.transform;
+            camera.transform.position = new Vector3(0, 2, -10);
+
+            scene.AddComponent<scSceneProgram>().SceneCamera = camera.AddComponent<Camera>();
+        }
+    }
+}

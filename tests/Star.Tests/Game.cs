@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using Example;
+using UI;
+using UnityEngine;
+
+namespace Star.Tests
+{
+    /// <summary>One game for all the tests, booted as the example boots it; frames run unpaced.</summary>
+    public static class Game
+    {
+        public static string DataDir { get; private set; }
+
+        public static void Boot()
+        {
+            if (DataDir != null)
+            {
+                return;
+            }
+            DataDir = Path.Combine(Path.GetTempPath(), "star-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataDir);
+            PlayerLoop.DataPath = DataDir;
+            Scenes.BuildBoot();
+            Frames(3);
+        }
+
+        /// <summary>Back at the title screen, whatever screen a test left open.</summary>
+        public static void Home()
+        {
+            Boot();
+            UIManager.Instance.HideAllUIs();
+            PhoneUIFunctions.Login.Show();
+            Frames(2);
+        }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                PlayerLoop.Frame();
+            }
+        }
+
+        /// <summary>A frame by its path of names from the screen down, e.g. "Login/NewGame".</summary>
+        public static Frame Find(string path)
+        {
+            string[] names = path.Split('/');
+            Frame f = UIManager.Instance.GetFrame(names[0]);
+            for (int i = 1; i < names.Length && f != null; i++)
+            {
+                f = f.GetChild(names[i]);
+            }
+            return f;
+        }
+
+        public static bool Shows(string screen)
+        {
+            Frame f = Find(screen);
+            return f != null && f.Visible;
+        }
+
+        /// <summary>The middle of a frame on the screen, in GUI points.</summary>
+        public static Vector2 Centre(string path)
+        {
+            Frame f = Find(path);
+            if (f == null)
+            {
+                throw new ArgumentException("no frame " + path);
+            }
+            return f.ViewPosition + f.Size / 2;
+        }
+
+        /// <summary>A finger down and up on the frame, and a frame to show what it did.</summary>
+        public static void Tap(string path)
+        {
+            Vector2 p = Centre(path);
+            PlayerLoop.TouchDown(p.x, p.y);
+            Frames(1);
+            PlayerLoop.TouchUp();
+            Frames(2);
+        }
+
+        public static void Key(KeyCode key)
+        {
+            PlayerLoop.KeyPress(key);
+            Frames(2);
+        }
+    }
+}
