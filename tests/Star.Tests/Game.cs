@@ -33,6 +33,31 @@ namespace Star.Tests
             Frames(2);
         }
 
+        /// <summary>All three slots emptied through the game's own delete, and saved.</summary>
+        public static void ClearSaves()
+        {
+            Boot();
+            for (int i = 0; i < 3; i++)
+            {
+                STAR.Player.PlayerManager.Delete(i);
+            }
+            STAR.Player.PlayerManager.Save();
+        }
+
+        /// <summary>Login, NewGame, the hero button, Create: the first free slot gets a save.</summary>
+        public static void NewSave(string hero)
+        {
+            Home();
+            Tap("Login/NewGame");
+            Tap("CreateCharacter/Widgets/HerosButtonGroup/Heroes/" + hero);
+            Tap("CreateCharacter/Widgets/Create");
+        }
+
+        public static string SaveFile()
+        {
+            return File.ReadAllText(Path.Combine(DataDir, "savedata213.xml"));
+        }
+
         public static void Frames(int count)
         {
             for (int i = 0; i < count; i++)

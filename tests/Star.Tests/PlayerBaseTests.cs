@@ -28,6 +28,8 @@ namespace Star.Tests
         [Fact]
         public void FoodNeedsRoomInTheTypePoolAndUnderTheSharedCap()
         {
+            // No battle: no unit buttons for the food count to update.
+            STAR.Singleton<STAR.Battle.UnitManager>.Instance.Clear();
             PlayerBase p = new PlayerBase { _ForceID = 2 };
             EntityData soldier = Unit(1, 2, 3);
 
