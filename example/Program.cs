@@ -88,9 +88,11 @@ namespace Example
                     case "drag":
                         float x1 = Number(w[1]), y1 = Number(w[2]), x2 = Number(w[3]), y2 = Number(w[4]);
                         s_Steps.Enqueue(() => PlayerLoop.TouchDown(x1, y1));
-                        for (int i = 1; i <= 5; i++)
+                        // Steps of at most 10 points, as a finger moves, so a drag starts where it was put down.
+                        int steps = Math.Max(5, (int)Math.Ceiling(new Vector2(x2 - x1, y2 - y1).magnitude / 10));
+                        for (int i = 1; i <= steps; i++)
                         {
-                            float t = i / 5f;
+                            float t = i / (float)steps;
                             s_Steps.Enqueue(() => PlayerLoop.TouchMove(x1 + (x2 - x1) * t, y1 + (y2 - y1) * t));
                         }
                         s_Steps.Enqueue(PlayerLoop.TouchUp);

@@ -134,16 +134,26 @@ namespace UnityEngine
             return s;
         }
 
+        private static float s_LastTapTime = -1f;
+
         internal static void SetTouch(TouchPhase phase, Vector2 guiPoint)
         {
             Vector2 screen = new Vector2(guiPoint.x, Screen.height - guiPoint.y);
             Vector2 last = s_Touching ? s_Touch.position : screen;
             s_Touching = true;
+            int taps = s_Touch.tapCount;
             if (phase == TouchPhase.Began)
             {
+                // A tap soon after the last one, at about the same place, counts on from it.
+                bool again = Time.realtimeSinceStartup - s_LastTapTime < 0.3f && (guiPoint - s_GuiDownPosition).magnitude < 20;
+                taps = again ? taps + 1 : 1;
                 s_GuiDownPosition = guiPoint;
             }
-            s_Touch = new Touch { fingerId = 0, position = screen, deltaPosition = screen - last, tapCount = 1, phase = phase };
+            else if (phase == TouchPhase.Ended)
+            {
+                s_LastTapTime = Time.realtimeSinceStartup;
+            }
+            s_Touch = new Touch { fingerId = 0, position = screen, deltaPosition = screen - last, tapCount = taps, phase = phase };
             s_GuiPosition = guiPoint;
         }
 

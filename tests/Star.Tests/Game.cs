@@ -105,6 +105,28 @@ namespace Star.Tests
             Frames(2);
         }
 
+        public static void DoubleTap(string path)
+        {
+            Tap(path);
+            Tap(path);
+        }
+
+        /// <summary>A finger put down on one frame and moved in small steps onto another.</summary>
+        public static void Drag(string from, string to)
+        {
+            Vector2 a = Centre(from), b = Centre(to);
+            PlayerLoop.TouchDown(a.x, a.y);
+            Frames(1);
+            for (int i = 1; i <= 20; i++)
+            {
+                Vector2 p = a + (b - a) * (i / 20f);
+                PlayerLoop.TouchMove(p.x, p.y);
+                Frames(1);
+            }
+            PlayerLoop.TouchUp();
+            Frames(2);
+        }
+
         public static void Key(KeyCode key)
         {
             PlayerLoop.KeyPress(key);
