@@ -29,11 +29,21 @@ namespace Example
             });
         }
 
-        /// <summary>A battle scene of any name: the program with its camera and its music.</summary>
+        /// <summary>
+        /// A battle scene of any name: the program with its camera and its music, and one of each
+        /// art-scene script (a cut prop, the render settings, a random sound, a cloud, a UV animation).
+        /// </summary>
         public static void BuildBattle(string name)
         {
             GameObject scene = new GameObject(name);
             scene.AddComponent<AudioSource>();
+            scene.AddComponent<CARenderSettings>();
+            scene.AddComponent<CARandSnd>().clip = new AudioClip { length = 1 };
+            Prop(scene, "Prop").AddComponent<SceneObjectCutter>();
+            Prop(scene, "Cloud").AddComponent<CASimpleCloud>();
+            GameObject water = Prop(scene, "Water");
+            water.AddComponent<Renderer>();
+            water.AddComponent<UVAnim>();
 
             GameObject camera = new GameObject("SceneCamera");
             camera.tag = "MainCamera";
@@ -41,6 +51,13 @@ namespace Example
             camera.transform.position = new Vector3(0, 2, -10);
 
             scene.AddComponent<scSceneProgram>().SceneCamera = camera.AddComponent<Camera>();
+        }
+
+        private static GameObject Prop(GameObject scene, string name)
+        {
+            GameObject prop = new GameObject(name);
+            prop.transform.parent = scene.transform;
+            return prop;
         }
     }
 }

@@ -58,6 +58,33 @@ namespace Star.Tests
             return File.ReadAllText(Path.Combine(DataDir, "savedata213.xml"));
         }
 
+        /// <summary>Frames until the condition holds; false if it never did within the limit.</summary>
+        public static bool RunUntil(Func<bool> done, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (done())
+                {
+                    return true;
+                }
+                PlayerLoop.Frame();
+            }
+            return done();
+        }
+
+        /// <summary>From ChooseLevel: Confirm, Lineup's Fight, the help if it shows, until the battle runs.</summary>
+        public static void StartBattle()
+        {
+            Tap("ChooseLevel/Confirm");
+            Tap("Lineup/Widgets/Confirm");
+            RunUntil(() => Shows("HelpWindow") || Shows("Battle"), 500);
+            if (Shows("HelpWindow"))
+            {
+                Tap("HelpWindow/Confirm");
+            }
+            RunUntil(() => GameObject.Find("_loader_") == null, 500);
+        }
+
         public static void Frames(int count)
         {
             for (int i = 0; i < count; i++)
