@@ -28,6 +28,12 @@ namespace Star.Tests
         public static void Home()
         {
             Boot();
+            if (scSceneProgram.CurrentScene != null)
+            {
+                // A battle left running is left as a player leaves it: the pause menu's Exit.
+                PhoneUIFunctions.BattlePause.Exit(null);
+                Frames(10);
+            }
             UIManager.Instance.HideAllUIs();
             PhoneUIFunctions.Login.Show();
             Frames(2);
@@ -77,6 +83,12 @@ namespace Star.Tests
         {
             Tap("ChooseLevel/Confirm");
             Tap("Lineup/Widgets/Confirm");
+            AwaitBattle();
+        }
+
+        /// <summary>A battle loading: the help if it shows, until the loader has handed over.</summary>
+        public static void AwaitBattle()
+        {
             RunUntil(() => Shows("HelpWindow") || Shows("Battle"), 500);
             if (Shows("HelpWindow"))
             {
