@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Example;
 using UI;
 using UnityEngine;
@@ -142,6 +143,50 @@ namespace Star.Tests
             Frames(1);
             PlayerLoop.TouchUp();
             Frames(2);
+        }
+
+        /// <summary>
+        /// A tap on a control that OnGUI drew with this text (the debug menu has no frames), at a
+        /// spot that no control drawn before it covers, since that one would take the touch.
+        /// </summary>
+        public static void TapText(string text)
+        {
+            int at = GUI.LastFrame.FindIndex(d => d.Text == text);
+            if (at < 0)
+            {
+                throw new ArgumentException("nothing drawn reads " + text);
+            }
+            Rect r = GUI.LastFrame[at].Rect;
+            for (float x = r.x + 5; x < r.x + r.width; x += 10)
+            {
+                Vector2 p = new Vector2(x, r.y + r.height / 2);
+                if (!GUI.LastFrame.Take(at).Any(d => (d.Kind.StartsWith("Button") || d.Kind.StartsWith("Toggle")) && d.Rect.Contains(p)))
+                {
+                    PlayerLoop.TouchDown(p.x, p.y);
+                    Frames(1);
+                    PlayerLoop.TouchUp();
+                    Frames(2);
+                    return;
+                }
+            }
+            throw new ArgumentException(text + " is covered");
+        }
+
+        /// <summary>What the game wrote to the log while the action ran.</summary>
+        public static string Log(Action action)
+        {
+            TextWriter before = Console.Out;
+            StringWriter log = new StringWriter();
+            Console.SetOut(log);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(before);
+            }
+            return log.ToString();
         }
 
         public static void DoubleTap(string path)
