@@ -174,10 +174,7 @@ namespace PhoneUIFunctions
         public static void SetMoney(int iMoney)
         {
             Frame parent = Singleton<UIManager>.Instance.GetFrame("ExpShop");
-            if (parent == null)
-                return;
-
-            Label money = parent.GetChild("Money") as Label;
+            Label money = parent == null ? null : parent.GetChild("Money") as Label;
             if (money != null)
             {
                 money.Text = iMoney.ToString();
