@@ -82,8 +82,9 @@ public class CANewConnector : MonoBehaviour
 
     void Update()
     {
-        if (connection.NetworkReady)
-            connection.Process();
+        // Packets that came in before the link dropped are still run, such as the battle result
+        // that the peer sends as it leaves.
+        connection.Process();
     }
 
     // This method disable the CANewConnector.

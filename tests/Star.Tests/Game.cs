@@ -18,6 +18,8 @@ namespace Star.Tests
             {
                 return;
             }
+            // PvP discovery goes to this machine, never to the group that the code names.
+            Environment.SetEnvironmentVariable("STAR_BROADCAST_ADDRESS", "127.0.0.1");
             DataDir = Path.Combine(Path.GetTempPath(), "star-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataDir);
             PlayerLoop.DataPath = DataDir;

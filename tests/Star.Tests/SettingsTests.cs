@@ -105,7 +105,7 @@ namespace Star.Tests
         {
             Game.ClearSaves();
             Game.NewSave("Hero1");
-            Game.TapText(GUI.LastFrame.First(d => d.Rect.x == 5 && d.Rect.y == 595).Text);
+            ToggleDebugMenu();
             Game.TapText("AddRMB");
             Assert.Equal(1000, PlayerManager.Data.ActiveSlot.Money);
             Game.TapText("MessageVisible");
@@ -142,6 +142,13 @@ namespace Star.Tests
             Assert.Equal(999999, PlayerManager.Data.ActiveSlot.Money);
             Assert.Equal(13, PlayerManager.Data.ActiveSlot.entityConfig.Count);
             Assert.Contains(GUI.LastFrame, d => d.Text == "Cracked");
+            ToggleDebugMenu();
+        }
+
+        /// <summary>The menu's own button, which reads the frame rate.</summary>
+        private static void ToggleDebugMenu()
+        {
+            Game.TapText(GUI.LastFrame.First(d => d.Rect.x == 5 && d.Rect.y == 595).Text);
         }
     }
 }

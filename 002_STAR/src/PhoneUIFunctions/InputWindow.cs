@@ -11,6 +11,8 @@ namespace PhoneUIFunctions
     {
         public static void Show()
         {
+            // A battle deletes the window with the other menus; it is built again before it is looked up.
+            Singleton<UIManager>.Instance.CreateUI("InputWindow");
             Frame info = Singleton<UIManager>.Instance.GetFrame("InputWindow");
             if (info == null)
                 return;

@@ -59,7 +59,9 @@ namespace STAR.Net
                     // fails it only logs and no receive thread is started.
                     mUDP = new UdpClient(CommunicationSetting.BroadcastPort);
                     mUDP.EnableBroadcast = true;
-                    mUDP.JoinMulticastGroup(mBroadcastAddress);
+                    // Only a multicast group (224.0.0.0/4) is joined; another address is sent to directly.
+                    if (mBroadcastAddress.GetAddressBytes()[0] >> 4 == 14)
+                        mUDP.JoinMulticastGroup(mBroadcastAddress);
                     mThread = new Thread(RecvMessage);
                     mThread.Start();
                     Debug.Log("Broadcast::Init, Client started.");
@@ -72,8 +74,7 @@ namespace STAR.Net
         }
 
         /// <summary>
-        /// Closing the socket first makes a blocked send or receive fail, which ends the worker
-        /// loop even if Abort has no effect.
+        /// Closing the socket makes a blocked send or receive fail, which ends the worker loop.
         /// </summary>
         public void Stop()
         {
@@ -82,10 +83,6 @@ namespace STAR.Net
                 if (mUDP != null)
                 {
                     mUDP.Close();
-                }
-                if (mThread != null)
-                {
-                    mThread.Abort();
                 }
             }
             catch(Exception e)

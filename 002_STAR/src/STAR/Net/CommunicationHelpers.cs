@@ -69,12 +69,9 @@ namespace STAR.Net
             {
                 if (mStream != null)
                     mStream.Close();
-                if (mConnectThread != null)
-                    mConnectThread.Abort();
-                if (mSendThread != null)
-                    mSendThread.Abort();
-                if (mRecvThread != null)
-                    mRecvThread.Abort();
+                // Closing the stream ends the connect and receive threads; the send thread wakes
+                // here, sees mStopping and ends.
+                mOutEvent.Set();
                 mConnectThread = null;
                 mSendThread = null;
                 mRecvThread = null;

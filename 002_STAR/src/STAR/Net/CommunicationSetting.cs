@@ -7,7 +7,7 @@ namespace STAR.Net
     /// </summary>
     class CommunicationSetting
     {
-        public static String BroadcastAddress = "234.234.0.1";
+        public static String BroadcastAddress = Environment.GetEnvironmentVariable("STAR_BROADCAST_ADDRESS") ?? "234.234.0.1";
         public static Int32 BroadcastPort = 9090;
         public static Int32 BroadcastInterval = 500;
         public static Int32 DeadInterval = 1200000;

@@ -30,9 +30,6 @@ namespace STAR.Net {
         if (mListener != null) {
           mListener.Stop();
         }
-        if (mThread != null) {
-          mThread.Abort();
-        }
         mListener = null;
         mThread = null;
       } catch (Exception ex) {
@@ -46,13 +43,13 @@ namespace STAR.Net {
         while (true) {
           TcpClient socket = mListener.AcceptTcpClient();
           if (OnEvent != null) {
-            OnEvent.BeginInvoke(CommunicationEventType.Accepted, socket, null, null);
+            System.Threading.Tasks.Task.Run(() => OnEvent(CommunicationEventType.Accepted, socket));
           }
         }
       } catch (Exception ex) {
         if (!mStoping) {
           if (OnEvent != null) {
-            OnEvent.BeginInvoke(CommunicationEventType.Error, null, null, null);
+            System.Threading.Tasks.Task.Run(() => OnEvent(CommunicationEventType.Error, null));
           }
           Debug.Log("TcpService::Work, " + ex.Message);
         }
