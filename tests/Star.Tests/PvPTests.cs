@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using STAR.Config;
 using STAR.Entity;
@@ -130,6 +131,40 @@ namespace Star.Tests
                 peer.Send(new SyncBattleResult(-1));
                 Assert.True(WaitFor(() => Game.Shows("BattleEndWin1")));
             }
+        }
+
+        /// <summary>The Bluetooth connection's receive thread, read from the game's own fields.</summary>
+        private static Thread PopThread()
+        {
+            object link = typeof(Communication).GetField("mConnection", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CANewConnector.Connection);
+            Assert.IsType<Bluetooth>(link);
+            return (Thread)typeof(Bluetooth).GetField("mPopThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(link);
+        }
+
+        [Fact]
+        public void BluetoothHostsThroughItsOwnCodeAndStopsCleanly()
+        {
+            Game.ClearSaves();
+            Game.NewSave("Hero1");
+            Game.Home();
+            Game.Tap("Login/PvP");
+            Game.Tap("Continue/Confirm");
+            Game.Tap("PvP/Widgets/Mode/Bluetooth");
+            Thread pop = PopThread();
+            Assert.True(pop.IsAlive);
+            Assert.Null(CANewConnector.Connection.RemoteList);
+
+            string log = Game.Log(() => Game.Tap("PvP/Widgets/Create"));
+            Assert.Contains("Bluetooth::Start", log);
+            Assert.True(Game.Shows("PvPPrepare"));
+            Assert.False(CANewConnector.Connection.NetworkReady);
+            Thread hosting = PopThread();
+
+            Game.Tap("PvPPrepare/Close");
+            Assert.True(Game.Shows("PvP"));
+            Assert.True(pop.Join(2000) && hosting.Join(2000));
+            log = Game.Log(() => Game.Tap("PvP/Widgets/Create"));
+            Assert.Contains("TcpService::Start", log);
         }
     }
 }

@@ -80,6 +80,10 @@ namespace STAR.Net
                 return;
             }
 
+            // Packets from the Java side are polled on their own thread in either mode.
+            mPopThread = new Thread(PopRoutine);
+            mPopThread.Start();
+
             // Only the master waits for incoming connections; a client connects later through
             // Connect.
             if (mMode == ModeType.MASTER)
@@ -96,13 +100,10 @@ namespace STAR.Net
                 Debug.Log("Bluetooth::Stop, Env is invalid.");
                 return;
             }
-            // The Java side is reset before the pop thread is aborted.
+            // The Java side is reset before the pop thread is let go: once it is no longer
+            // mPopThread, its loop ends.
             mJniBT.Call<int>("doInit");
 
-            if (mPopThread != null)
-            {
-                mPopThread.Abort();
-            }
             mPopThread = null;
         }
 
@@ -146,7 +147,7 @@ namespace STAR.Net
 
             // Back-off: each empty poll adds 50 ms to the wait, up to 500 ms, and any received
             // packet resets it to 50 ms.
-            while (true)
+            while (mPopThread == Thread.CurrentThread)
             {
                 try
                 {
