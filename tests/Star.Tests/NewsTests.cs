@@ -1,0 +1,66 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+namespace Star.Tests
+{
+    /// <summary>The news picture on the title screen.</summary>
+    public class NewsTests
+    {
+        /// <summary>The example as a player starts it, with the news host pointed at the replacement; what it printed.</summary>
+        private static string Run(string dataDir)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", "Example.dll " + dataDir)
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                WorkingDirectory = AppContext.BaseDirectory
+            };
+            start.Environment["http_proxy"] = "http://127.0.0.1:18080";
+            using (Process example = Process.Start(start))
+            {
+                example.StandardInput.WriteLine("wait 2");
+                example.StandardInput.WriteLine("screen");
+                example.StandardInput.WriteLine("quit");
+                example.StandardInput.Flush();
+                string output = example.StandardOutput.ReadToEnd();
+                example.WaitForExit();
+                return output;
+            }
+        }
+
+        [Fact]
+        public void ANewerPictureIsDownloadedCachedAndThenShownFromTheCache()
+        {
+            new Thread(() => News.Program.Main(new[] { "18080" })) { IsBackground = true }.Start();
+            string dir = Path.Combine(Game.DataDir ?? Path.GetTempPath(), "news-" + Guid.NewGuid().ToString("N"));
+
+            string first = Run(dir);
+            Assert.Contains("Texture 479.5,631,1,1 http://www.newsfeed.example/push/latest.png", first);
+            Assert.True(File.Exists(Path.Combine(dir, "newspic.png")));
+            Assert.Contains("<newsPictureVer>1</newsPictureVer>", File.ReadAllText(Path.Combine(dir, "savedata213.xml")));
+
+            string second = Run(dir);
+            Assert.DoesNotContain("http://www.newsfeed.example/push/latest.png", second);
+            Assert.Contains("Texture 479.5,631,1,1 file://" + dir + "/newspic.png", second);
+        }
+
+        [Fact]
+        public void WithNoNewsHostTheBundledPictureShowsUntilLoginHides()
+        {
+            Game.Home();
+            Assert.True(Game.RunUntil(() =>
+            {
+                Thread.Sleep(2);
+                return GUI.LastFrame.Any(d => d.Kind == "Texture" && d.Text == "Push/latest");
+            }, 2500));
+            PhoneUIFunctions.Login.Hide();
+            Game.Frames(2);
+            Assert.DoesNotContain(GUI.LastFrame, d => d.Text == "Push/latest");
+        }
+    }
+}
