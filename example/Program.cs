@@ -12,7 +12,8 @@ namespace Example
     /// Plays the host's part: builds the boot scene, runs frames at the wall clock (50 a second)
     /// and reads commands from standard input, one a line:
     /// tap X Y, drag X1 Y1 X2 Y2, type TEXT, key NAME, wait S, screen, quit.
-    /// Points are GUI points, origin top left.
+    /// Points are GUI points, origin top left. With --scene NAME it builds a developer's test
+    /// scene instead of the boot scene.
     /// </summary>
     public static class Program
     {
@@ -21,9 +22,22 @@ namespace Example
 
         public static int Main(string[] args)
         {
-            PlayerLoop.DataPath = args.Length > 0 ? args[0] : "userdata";
+            int scene = Array.IndexOf(args, "--scene");
+            List<string> rest = new List<string>(args);
+            if (scene >= 0)
+            {
+                rest.RemoveRange(scene, Math.Min(2, args.Length - scene));
+            }
+            PlayerLoop.DataPath = rest.Count > 0 ? rest[0] : "userdata";
             System.IO.Directory.CreateDirectory(PlayerLoop.DataPath);
-            Scenes.BuildBoot();
+            if (scene >= 0 && scene + 1 < args.Length)
+            {
+                Scenes.BuildTestScene(args[scene + 1]);
+            }
+            else
+            {
+                Scenes.BuildBoot();
+            }
 
             new Thread(ReadCommands) { IsBackground = true }.Start();
 

@@ -53,6 +53,54 @@ namespace Example
             scene.AddComponent<scSceneProgram>().SceneCamera = camera.AddComponent<Camera>();
         }
 
+        /// <summary>
+        /// A developer's test scene: a camera and one object holding the named component (tcp: the
+        /// TCP host and client pair), with what its inspector fields would hold.
+        /// </summary>
+        public static void BuildTestScene(string name)
+        {
+            PlayerLoop.BuildScene(delegate
+            {
+                GameObject camera = new GameObject("Main Camera");
+                camera.tag = "MainCamera";
+                camera.AddComponent<Camera>();
+                // The effect demo counts the effects under it: it is the root that effects go under.
+                GameObject scene = new GameObject(name == "DSCreateEffect" ? "_EffectRoot" : name);
+                switch (name)
+                {
+                    case "tcp":
+                        scene.AddComponent<CATCPConnector>();
+                        scene.AddComponent<DSCreateConnection>();
+                        break;
+                    case "DSCreateEffect":
+                        scene.AddComponent<DSCreateEffect>();
+                        scene.AddComponent<ShowFPS>();
+                        new GameObject("_MainEntry").AddComponent<MainEntry>();
+                        break;
+                    case "DSMassButtons":
+                        scene.AddComponent<DSMassButtons>().buttonTex = new Texture[] { Resources.Load("Texture2D/blank") as Texture };
+                        break;
+                    case "DSTransform":
+                        DSTransform demo = scene.AddComponent<DSTransform>();
+                        demo.o1 = Prop(scene, "o1");
+                        demo.o1.transform.position = new Vector3(-3, 0, 0);
+                        demo.o2 = Prop(scene, "o2");
+                        demo.o2.transform.position = new Vector3(3, 0, 0);
+                        demo.o3 = Prop(scene, "o3");
+                        break;
+                    case "CAModelViewer":
+                        scene.AddComponent<CAModelViewer>().model = Object.Instantiate(Resources.Load("Model/catapult")) as GameObject;
+                        break;
+                    case "JustDebug":
+                        scene.AddComponent<JustDebug>();
+                        break;
+                    default:
+                        Debug.LogError("No test scene " + name);
+                        break;
+                }
+            });
+        }
+
         private static GameObject Prop(GameObject scene, string name)
         {
             GameObject prop = new GameObject(name);

@@ -95,6 +95,7 @@ public class CATCPConnector : MonoBehaviour
 
     void Start()
     {
+        StartImmediately();
         ShowFPS.PrintString("加载了TCP连接适配器");
         StartCoroutine(Communication());
     }

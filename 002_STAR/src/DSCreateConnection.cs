@@ -38,8 +38,7 @@ public class DSCreateConnection : MonoBehaviour
 
 	void OnDestroy ()
 	{
-		if (_cc != null)
-			_cc.Abort ();
+		// Stopping the connection closes its socket, which also ends a connect still under way.
 		if (connection != null) {
 			connection.Stop ();
 			Console.WriteLine ("DSCreateConnection OnDestroy()");
@@ -77,8 +76,6 @@ public class DSCreateConnection : MonoBehaviour
 			}
 		} else {
 			if (GUI.Button (new Rect (10, 300, 100, 50), "Stop")) {
-				if (_cc != null)
-					_cc.Abort ();
 				connection.Stop ();
 				toogle = !toogle;
 			}

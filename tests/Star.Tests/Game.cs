@@ -100,6 +100,39 @@ namespace Star.Tests
             RunUntil(() => GameObject.Find("_loader_") == null, 500);
         }
 
+        /// <summary>
+        /// The example run as a player starts it (it is beside the tests), fed these commands;
+        /// what it printed. Null if it did not end within 20 seconds.
+        /// </summary>
+        public static string RunExample(string args, string proxy, params string[] commands)
+        {
+            System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("dotnet", "Example.dll " + args)
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                WorkingDirectory = AppContext.BaseDirectory
+            };
+            if (proxy != null)
+            {
+                start.Environment["http_proxy"] = proxy;
+            }
+            using (System.Diagnostics.Process example = System.Diagnostics.Process.Start(start))
+            {
+                foreach (string command in commands)
+                {
+                    example.StandardInput.WriteLine(command);
+                }
+                example.StandardInput.Flush();
+                System.Threading.Tasks.Task<string> output = example.StandardOutput.ReadToEndAsync();
+                if (!example.WaitForExit(20000))
+                {
+                    example.Kill();
+                    return null;
+                }
+                return output.Result;
+            }
+        }
+
         public static void Frames(int count)
         {
             for (int i = 0; i < count; i++)

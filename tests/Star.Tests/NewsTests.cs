@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -11,26 +10,9 @@ namespace Star.Tests
     /// <summary>The news picture on the title screen.</summary>
     public class NewsTests
     {
-        /// <summary>The example as a player starts it, with the news host pointed at the replacement; what it printed.</summary>
         private static string Run(string dataDir)
         {
-            ProcessStartInfo start = new ProcessStartInfo("dotnet", "Example.dll " + dataDir)
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                WorkingDirectory = AppContext.BaseDirectory
-            };
-            start.Environment["http_proxy"] = "http://127.0.0.1:18080";
-            using (Process example = Process.Start(start))
-            {
-                example.StandardInput.WriteLine("wait 2");
-                example.StandardInput.WriteLine("screen");
-                example.StandardInput.WriteLine("quit");
-                example.StandardInput.Flush();
-                string output = example.StandardOutput.ReadToEnd();
-                example.WaitForExit();
-                return output;
-            }
+            return Game.RunExample(dataDir, "http://127.0.0.1:18080", "wait 2", "screen", "quit");
         }
 
         [Fact]

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -45,25 +44,9 @@ namespace Star.Tests
             Game.Key(KeyCode.Escape);
             Vector2 confirm = Game.Centre("ConfirmWindow/Widgets/Confirm");
             Game.Tap("ConfirmWindow/Widgets/Cancel");
-            ProcessStartInfo start = new ProcessStartInfo("dotnet", "Example.dll " + Path.Combine(Game.DataDir, "quit"))
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                WorkingDirectory = System.AppContext.BaseDirectory
-            };
-            using (Process example = Process.Start(start))
-            {
-                example.StandardInput.WriteLine("key Escape");
-                example.StandardInput.WriteLine("tap " + confirm.x + " " + confirm.y);
-                example.StandardInput.Flush();
-                bool ended = example.WaitForExit(20000);
-                if (!ended)
-                {
-                    example.Kill();
-                }
-                Assert.True(ended, "the program did not quit");
-                Assert.Contains("Communication::Stop", example.StandardOutput.ReadToEnd());
-            }
+            string output = Game.RunExample(Path.Combine(Game.DataDir, "quit"), null, "key Escape", "tap " + confirm.x + " " + confirm.y);
+            Assert.NotNull(output);
+            Assert.Contains("Communication::Stop", output);
         }
     }
 }

@@ -110,9 +110,8 @@ public class MyTCPConnection :
 
     public void Stop() {
         try {
+            // Closing the socket ends the receive loop, and _netReady below ends the send loop.
             if (_sock != null) _sock.Close();
-            if (_sendThread != null) _sendThread.Abort();
-            if (_recvThread != null) _recvThread.Abort();
             _sendThread = null;
             _recvThread = null;
             if (_isMaster && _serverOnly != null) {
