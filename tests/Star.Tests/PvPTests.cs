@@ -128,6 +128,11 @@ namespace Star.Tests
                 Assert.Equal("Marshal", PlayerManager.Instance.Opponent.Hero._data.Name);
                 Assert.Equal(211001u, PlayerManager.Instance.Main.Hero._data.ID);
 
+                // The peer's hero stuns the host's: the stun lands on the host's hero.
+                HeroEntity hero = PlayerManager.Instance.Main.Hero;
+                peer.Send(new AddBuff(1, 9, 2, hero.NetSyncID, 401001));
+                Assert.True(WaitFor(() => (hero.StateFlag & EStateFlags.Stun) != 0));
+
                 peer.Send(new SyncBattleResult(-1));
                 Assert.True(WaitFor(() => Game.Shows("BattleEndWin1")));
             }

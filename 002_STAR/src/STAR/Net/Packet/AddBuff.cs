@@ -61,7 +61,7 @@ public class AddBuff : IPacketData {
     public void Process() {
         var sdPlayer = PlayerManager.Instance[Functions.TranslateForce(sdForce)];
         Entity.Entity sdEntity = sdPlayer.FindBySyncID(sdSync);
-        Entity.Entity rcEntity = sdPlayer.FindBySyncID(rcSync);
+        Entity.Entity rcEntity = PlayerManager.Instance[Functions.TranslateForce(rcForce)].FindBySyncID(rcSync);
 
         if (sdEntity == null)
             throw new System.Exception("sd is null");
