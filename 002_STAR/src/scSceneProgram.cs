@@ -75,7 +75,7 @@ public class scSceneProgram : MonoBehaviour, IDragListener
 		{
 			if (SettingManager.SettingData.EnableMusic)
 			{
-				audioSource.volume = (float)SettingData.Setting.MusicValue;
+				audioSource.volume = (float)SettingManager.SettingData.MusicValue / 10f;
 			}
 			else
 			{

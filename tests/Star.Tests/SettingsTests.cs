@@ -54,17 +54,22 @@ namespace Star.Tests
         [Fact]
         public void SettingsFromThePauseMenuGoBackToIt()
         {
-            Game.ClearSaves();
-            Game.NewSave("Hero1");
-            Game.StartBattle();
-            Game.Tap("Battle/Pause");
-            Game.Tap("BattlePause/Setting");
-            Assert.True(Game.Shows("Setting"));
-            Assert.True(Game.Find("Setting/MaskLabel").Visible);
+            Game.Home();
+            Game.Tap("Login/Setting");
             if (((CheckBox)Game.Find(W + "EnableMusic")).IsSelected)
             {
                 Game.Tap(W + "EnableMusic");
             }
+            Game.Tap(W + "MusicDown");
+            Game.Tap(W + "Confirm");
+            Game.ClearSaves();
+            Game.NewSave("Hero1");
+            Game.StartBattle();
+            Assert.Equal(STAR.SettingManager.SettingData.MusicValue / 10f, scSceneProgram.CurrentScene.GetComponent<AudioSource>().volume, 3);
+            Game.Tap("Battle/Pause");
+            Game.Tap("BattlePause/Setting");
+            Assert.True(Game.Shows("Setting"));
+            Assert.True(Game.Find("Setting/MaskLabel").Visible);
             Game.Tap(W + "MusicDown");
             float level = SettingDataMusic() / 10f;
             Assert.Equal(level, scSceneProgram.CurrentScene.GetComponent<AudioSource>().volume, 3);
