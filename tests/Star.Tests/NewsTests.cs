@@ -12,7 +12,7 @@ namespace Star.Tests
     {
         private static string Run(string dataDir)
         {
-            return Game.RunExample(dataDir, "http://127.0.0.1:18080", "wait 2", "screen", "quit");
+            return Game.RunExample(dataDir, "http://127.0.0.1:18080", "wait 3", "screen", "quit");
         }
 
         [Fact]
