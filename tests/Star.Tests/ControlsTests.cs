@@ -32,33 +32,6 @@ namespace Star.Tests
             return new Vector2(s.x, Screen.height - s.y);
         }
 
-        private static void TapAt(Vector2 p)
-        {
-            PlayerLoop.TouchDown(p.x, p.y);
-            Game.Frames(1);
-            PlayerLoop.TouchUp();
-            Game.Frames(2);
-        }
-
-        private static void DragTo(string from, Vector2 to)
-        {
-            Vector2 a = Game.Centre(from);
-            PlayerLoop.TouchDown(a.x, a.y);
-            Game.Frames(1);
-            for (int i = 1; i <= 20; i++)
-            {
-                Vector2 p = a + (to - a) * (i / 20f);
-                PlayerLoop.TouchMove(p.x, p.y);
-                Game.Frames(1);
-            }
-        }
-
-        private static void Release()
-        {
-            PlayerLoop.TouchUp();
-            Game.Frames(2);
-        }
-
         [Fact]
         public void HeroSkillsCastOnClickAndOnDragWithManaAndCooldown()
         {
@@ -88,9 +61,9 @@ namespace Star.Tests
             enemy = NearestEnemy();
             hp = enemy._property.HP;
             // A little short of the enemy, which walks into the blow while it is cast.
-            DragTo("Battle/Skills/Skill2", OnScreen(enemy.Character.transform.position - new Vector3(1, 0, 0)));
+            Game.Press(Game.Centre("Battle/Skills/Skill2"), OnScreen(enemy.Character.transform.position - new Vector3(1, 0, 0)));
             Assert.True(scSceneProgram.CurrentScene.targetSelectorVisible);
-            Release();
+            Game.Release();
             Assert.False(scSceneProgram.CurrentScene.targetSelectorVisible);
             Assert.True(bolt.IsCDing);
             Game.Frames(30);
@@ -108,8 +81,8 @@ namespace Star.Tests
 
             Quaternion before = PhoneUIFunctions.Battle.Arsenal.rotation;
             Vector2 top = label.ViewPosition;
-            DragTo("Battle/Arsenal", new Vector2(top.x + 40, top.y + 250));
-            Release();
+            Game.Press(Game.Centre("Battle/Arsenal"), new Vector2(top.x + 40, top.y + 250));
+            Game.Release();
             Assert.NotEqual(before, PhoneUIFunctions.Battle.Arsenal.rotation);
             // A shot is on its way: the arsenal takes no other until it is done.
             Assert.False(Main.Arsenal.StartSkill(0.3f));
@@ -132,7 +105,7 @@ namespace Star.Tests
             Assert.True(Game.RunUntil(() => one.Path != trunk, 1500));
             Assert.Equal(PathManagerEx.Instance[trunk._children[first]], one.Path);
 
-            TapAt(OnScreen(lever.transform.position));
+            Game.TapAt(OnScreen(lever.transform.position));
             Assert.NotEqual(first, trunk._defaultChild);
             Game.Tap("Battle/Units/Unit2");
             Entity two = Main._Entities.Last();
@@ -154,14 +127,14 @@ namespace Star.Tests
                 PlayerLoop.TouchMove(700 - i * 10, 300);
                 Game.Frames(1);
             }
-            Release();
+            Game.Release();
             // The drag counts from where the finger had moved more than 5 points: 690 to 400.
             Assert.Equal(290f / (view.Length * 14f), view.Position, 2);
             Game.Frames(30);
             Assert.True(Camera.main.transform.position.x > x);
 
             Frame slider = Game.Find("Battle/Minimap/View");
-            TapAt(slider.ViewPosition + new Vector2(slider.Size.x * 0.75f, slider.Size.y / 2));
+            Game.TapAt(slider.ViewPosition + new Vector2(slider.Size.x * 0.75f, slider.Size.y / 2));
             Assert.Equal(0.75f, view.Position, 2);
             Game.Frames(30);
             Assert.Equal(7f, Camera.main.transform.position.x, 0);

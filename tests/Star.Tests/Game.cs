@@ -133,6 +133,16 @@ namespace Star.Tests
             }
         }
 
+        /// <summary>Frames at a few milliseconds each, for what takes real time: packets, downloads.</summary>
+        public static bool WaitFor(Func<bool> done)
+        {
+            return RunUntil(() =>
+            {
+                System.Threading.Thread.Sleep(2);
+                return done();
+            }, 2500);
+        }
+
         public static void Frames(int count)
         {
             for (int i = 0; i < count; i++)
@@ -173,7 +183,12 @@ namespace Star.Tests
         /// <summary>A finger down and up on the frame, and a frame to show what it did.</summary>
         public static void Tap(string path)
         {
-            Vector2 p = Centre(path);
+            TapAt(Centre(path));
+        }
+
+        /// <summary>A finger down and up at a GUI point, and a frame to show what it did.</summary>
+        public static void TapAt(Vector2 p)
+        {
             PlayerLoop.TouchDown(p.x, p.y);
             Frames(1);
             PlayerLoop.TouchUp();
@@ -197,10 +212,7 @@ namespace Star.Tests
                 Vector2 p = new Vector2(x, r.y + r.height / 2);
                 if (!GUI.LastFrame.Take(at).Any(d => (d.Kind.StartsWith("Button") || d.Kind.StartsWith("Toggle")) && d.Rect.Contains(p)))
                 {
-                    PlayerLoop.TouchDown(p.x, p.y);
-                    Frames(1);
-                    PlayerLoop.TouchUp();
-                    Frames(2);
+                    TapAt(p);
                     return;
                 }
             }
@@ -233,7 +245,13 @@ namespace Star.Tests
         /// <summary>A finger put down on one frame and moved in small steps onto another.</summary>
         public static void Drag(string from, string to)
         {
-            Vector2 a = Centre(from), b = Centre(to);
+            Press(Centre(from), Centre(to));
+            Release();
+        }
+
+        /// <summary>A finger put down at one GUI point and moved in 20 steps to another, still down.</summary>
+        public static void Press(Vector2 a, Vector2 b)
+        {
             PlayerLoop.TouchDown(a.x, a.y);
             Frames(1);
             for (int i = 1; i <= 20; i++)
@@ -242,6 +260,10 @@ namespace Star.Tests
                 PlayerLoop.TouchMove(p.x, p.y);
                 Frames(1);
             }
+        }
+
+        public static void Release()
+        {
             PlayerLoop.TouchUp();
             Frames(2);
         }

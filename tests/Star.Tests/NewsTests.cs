@@ -35,11 +35,7 @@ namespace Star.Tests
         public void WithNoNewsHostTheBundledPictureShowsUntilLoginHides()
         {
             Game.Home();
-            Assert.True(Game.RunUntil(() =>
-            {
-                Thread.Sleep(2);
-                return GUI.LastFrame.Any(d => d.Kind == "Texture" && d.Text == "Push/latest");
-            }, 2500));
+            Assert.True(Game.WaitFor(() => GUI.LastFrame.Any(d => d.Kind == "Texture" && d.Text == "Push/latest")));
             PhoneUIFunctions.Login.Hide();
             Game.Frames(2);
             Assert.DoesNotContain(GUI.LastFrame, d => d.Text == "Push/latest");

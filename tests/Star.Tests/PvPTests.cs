@@ -63,7 +63,7 @@ namespace Star.Tests
             /// <summary>Frames until the game has sent a packet of this kind; its body.</summary>
             public byte[] Await(IPacketData kind)
             {
-                Assert.True(WaitFor(() => Got.Any(m => m.Key == kind.Signature)), "no " + kind.Signature);
+                Assert.True(Game.WaitFor(() => Got.Any(m => m.Key == kind.Signature)), "no " + kind.Signature);
                 return Got.Last(m => m.Key == kind.Signature).Value;
             }
 
@@ -72,16 +72,6 @@ namespace Star.Tests
                 m_Client.Close();
                 m_Reader.Join();
             }
-        }
-
-        /// <summary>Frames at a few milliseconds each, since the peer's packets take real time.</summary>
-        private static bool WaitFor(Func<bool> done)
-        {
-            return Game.RunUntil(() =>
-            {
-                Thread.Sleep(2);
-                return done();
-            }, 2500);
         }
 
         [Fact]
@@ -107,10 +97,10 @@ namespace Star.Tests
             {
                 Assert.Equal(new PvPPrepareName("Host").Encode(), peer.Await(new PvPPrepareName()));
                 peer.Send(new PvPPrepareName("Guest"));
-                Assert.True(WaitFor(() => Game.Find("PvPPrepare/Widgets/OtherPlayerName").Text == "Guest"));
+                Assert.True(Game.WaitFor(() => Game.Find("PvPPrepare/Widgets/OtherPlayerName").Text == "Guest"));
 
                 Game.Tap("PvPPrepare/Widgets/NextMap");
-                Assert.True(WaitFor(() => peer.Got.Any(m => m.Key == PacketSignature.PvPPrepareMap && m.Value.SequenceEqual(new PvPPrepareMap(1).Encode()))));
+                Assert.True(Game.WaitFor(() => peer.Got.Any(m => m.Key == PacketSignature.PvPPrepareMap && m.Value.SequenceEqual(new PvPPrepareMap(1).Encode()))));
                 Assert.Equal("PvP2", Game.Find("PvPPrepare/Widgets/MapName").Text);
                 Game.Tap("PvPPrepare/Confirm/Button");
                 Assert.Equal(new PvPPrepareReady(true).Encode(), peer.Await(new PvPPrepareReady()));
@@ -124,17 +114,17 @@ namespace Star.Tests
                 Assert.Equal(new PathSwitch(PathManagerEx.Instance["west"]._id, true, PathManagerEx.Instance["west"]._defaultChild).Encode(), lever);
                 PathEx lane = PathManagerEx.Instance["east"];
                 peer.Send(new RemoteSpawnHeroAt(211002, 0, 9, new List<SkillConfig>(), lane._id, 9, ERunDirection.Backward, EEntityTypeFlags.None));
-                Assert.True(WaitFor(() => PlayerManager.Instance.Opponent.Hero != null));
+                Assert.True(Game.WaitFor(() => PlayerManager.Instance.Opponent.Hero != null));
                 Assert.Equal("Marshal", PlayerManager.Instance.Opponent.Hero._data.Name);
                 Assert.Equal(211001u, PlayerManager.Instance.Main.Hero._data.ID);
 
                 // The peer's hero stuns the host's: the stun lands on the host's hero.
                 HeroEntity hero = PlayerManager.Instance.Main.Hero;
                 peer.Send(new AddBuff(1, 9, 2, hero.NetSyncID, 401001));
-                Assert.True(WaitFor(() => (hero.StateFlag & EStateFlags.Stun) != 0));
+                Assert.True(Game.WaitFor(() => (hero.StateFlag & EStateFlags.Stun) != 0));
 
                 peer.Send(new SyncBattleResult(-1));
-                Assert.True(WaitFor(() => Game.Shows("BattleEndWin1")));
+                Assert.True(Game.WaitFor(() => Game.Shows("BattleEndWin1")));
             }
         }
 
