@@ -19,9 +19,9 @@ public class CAEntityFade : MonoBehaviour
 		if (base.gameObject.active)
 		{
 			// Stopping by name only affects coroutines started by name. These are started by
-			// IEnumerator.
+			// name.
 			StopCoroutine("_FadeOut");
-			StartCoroutine(_FadeIn());
+			StartCoroutine("_FadeIn");
 		}
 	}
 
@@ -30,7 +30,7 @@ public class CAEntityFade : MonoBehaviour
 		if (base.gameObject.active)
 		{
 			StopCoroutine("_FadeIn");
-			StartCoroutine(_FadeOut());
+			StartCoroutine("_FadeOut");
 		}
 	}
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -18,6 +19,13 @@ namespace UnityEngine
             m_Coroutines.Add(c);
             c.Step();
             return c;
+        }
+
+        /// <summary>Starts the iterator method of that name on this behaviour.</summary>
+        public Coroutine StartCoroutine(string methodName)
+        {
+            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return StartCoroutine((IEnumerator)method.Invoke(this, null));
         }
 
         public void StopAllCoroutines()
