@@ -34,9 +34,6 @@ public class CALevelLoader : MonoBehaviour
 	private IEnumerator UpdateLoading(bool firstLoad)
 	{
 		yield return 1;
-		// This overwrites the parameter, so the loading screen, additive scene load, path load and
-		// model preload run even on a restart.
-		firstLoad = true;
 		if (firstLoad) PhoneUIFunctions.Loading.Show();
 		PlayerManager.Instance.Initialize(SinglePlay);
 		yield return 1;
