@@ -68,14 +68,15 @@ public class CANewConnector : MonoBehaviour
     }
 
     /// <summary>
-    /// Sends a keep-alive every 5 seconds and stops for good once the network is no longer ready.
+    /// Sends a keep-alive every 5 seconds while the network is ready.
     /// </summary>
     IEnumerator _HeartBeat()
     {
         WaitForSeconds step = new WaitForSeconds(5f);
-        while (connection.NetworkReady)
+        while (true)
         {
-            Send(new SyncNetState());
+            if (connection.NetworkReady)
+                Send(new SyncNetState());
             yield return step;
         }
     }
