@@ -60,5 +60,9 @@ public class CAPathNode : MonoBehaviour
 			node.children.Remove (this);
 			node.children.AddRange (this.children);
 		}
+		foreach (CAPathNode node in children) {
+			node.parents.Remove (this);
+			node.parents.AddRange (this.parents);
+		}
 	}
 }
