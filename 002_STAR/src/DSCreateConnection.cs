@@ -69,6 +69,7 @@ public class DSCreateConnection : MonoBehaviour
 			// is pressed.
 			if (GUI.Button (new Rect (10, 300, 100, 50), "Start")) {
 				connection = new MyTCPConnection (false, "127.0.0.1", 19090);
+				_wait = true;
 				_cc = new Thread (_WaitStart);
 				_cc.Start ();
 				StartCoroutine (Communication ());
