@@ -260,6 +260,8 @@ namespace PhoneUIFunctions
                 return;
             }
 
+            m_iDraggingSkillIndex = -1;
+
             // The button's index among its siblings is used as the slot index. A button past the
             // configured skill count is ignored.
             int iSkillIndex = fraSkill.Parent.GetChildIndex(fraSkill);
@@ -269,9 +271,7 @@ namespace PhoneUIFunctions
                 return;
             }
 
-            // The index is stored before the checks below. ConfirmUseDragSkill reads it later,
-            // even if this method returned early.
-            m_iDraggingSkillIndex = iSkillIndex;
+            // The index is stored only once the selector opens. ConfirmUseDragSkill reads it later.
 
 
             uint id = PlayerManager.Data.ActiveSlot.skillConfig[iSkillIndex].id;
@@ -306,6 +306,7 @@ namespace PhoneUIFunctions
             }
 
 
+            m_iDraggingSkillIndex = iSkillIndex;
             scSceneProgram.CurrentScene.OpenTargetSelector(Singleton<PlayerManager>.Instance.Main.Hero.FindSkill(m_iDraggingSkillIndex), bFriendlyArea);
         }
         
@@ -316,7 +317,7 @@ namespace PhoneUIFunctions
                 // A release within the top 160 px of the screen cancels the cast.
                 // Input.mousePosition has its origin at the bottom, so this band is the top of the
                 // screen.
-                if (Input.mousePosition.y <= Screen.height - 160)
+                if (m_iDraggingSkillIndex >= 0 && Input.mousePosition.y <= Screen.height - 160)
                 {
                     float avgHeight = 0f;
                     STAR.Config.PathEx mapPath;
@@ -433,8 +434,7 @@ namespace PhoneUIFunctions
             HealthBar hbHero = fraParentFrame.GetChild("HP") as UI.HealthBar;
             if(hbHero != null)
             {
-                // The bar is always set to full here, whatever fPercent is passed in.
-                hbHero.Progress = 1.0f;
+                hbHero.Progress = fPercent;
             }
         }
         
