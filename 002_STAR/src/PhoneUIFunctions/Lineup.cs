@@ -723,7 +723,7 @@ namespace PhoneUIFunctions
 			if (child != null)
 			{
 				// iLevel is one-based here, so the last levelData entry shows as "Lv Max".
-				if (iLevel < entity.levelData.Length-1)
+				if (iLevel < entity.levelData.Length)
 				{
 					child.Text = iLevel.ToString();
 				}
@@ -735,7 +735,7 @@ namespace PhoneUIFunctions
 			child = parent.GetChild("Exp");
 			if (child != null)
 			{
-				if (iLevel < entity.levelData.Length-1)
+				if (iLevel < entity.levelData.Length)
 				{
 					child.Text = iExp.ToString();
 				}
