@@ -106,6 +106,11 @@ namespace PhoneUIFunctions
 				return; 
 			}
 
+			if( m_lRemoteList.Count == 0 )
+			{
+				HideAllOtherPlayers();
+			}
+
 			for( int i = 0; i < m_lRemoteList.Count; ++i )
 			{
 				SetOtherPlayer( i, m_lRemoteList[i], 0, 0, 0, 0 );
@@ -191,7 +196,7 @@ namespace PhoneUIFunctions
 				return;
 			}
 			
-			if( m_iSelectedPlayerIndex >= m_lRemoteList.Count )
+			if( m_lRemoteList == null || m_iSelectedPlayerIndex >= m_lRemoteList.Count )
 			{
 				return;
 			}
