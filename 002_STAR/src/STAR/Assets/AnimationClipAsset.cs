@@ -159,6 +159,11 @@ namespace STAR.Assets
                 package.AddReference();
                 // The reference is counted here, so Load must not add a second one.
                 Load(false);
+                if (animationClip != null)
+                {
+                    listener.OnAssetObjectLoaded(this);
+                    return true;
+                }
                 _listener.Add(listener);
                 return true;
             }
