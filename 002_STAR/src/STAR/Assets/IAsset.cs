@@ -146,7 +146,10 @@ namespace STAR.Assets
 				package.AddReference();
 				// Load(false) runs here because the reference was already taken just above.
 				Load(false);
-				_listener.Add(listener);
+				if (texture != null)
+					listener.OnAssetObjectLoaded(this);
+				else
+					_listener.Add(listener);
 				return true;
 			}
 			return false;
