@@ -130,7 +130,10 @@ namespace STAR.Assets
 			} else if (!_listener.Contains (listener)) {
 				package.AddReference ();
 				Load (false);
-				_listener.Add (listener);
+				if (texture != null)
+					listener.OnAssetObjectLoaded (this);
+				else
+					_listener.Add (listener);
 				return true;
 			}
 			return false;
