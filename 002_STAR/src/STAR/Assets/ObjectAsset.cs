@@ -128,8 +128,10 @@ namespace STAR.Assets
 				return true;
 			} else if (!_listener.Contains (listener)) {
 				package.AddReference ();
-				Load (false);
 				_listener.Add (listener);
+				Load (false);
+				if (theObject != null)
+					_NotifyAll ();
 				return true;
 			}
 			return false;
