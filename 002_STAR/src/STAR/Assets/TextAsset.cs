@@ -140,8 +140,10 @@ namespace STAR.Assets
             else if (!_listener.Contains(listener))
             {
                 package.AddReference();
-                Load(false);
                 _listener.Add(listener);
+                Load(false);
+                if (text != null)
+                    _NotifyAll();
                 return true;
             }
             return false;
