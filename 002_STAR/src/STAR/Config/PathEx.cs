@@ -215,7 +215,7 @@ namespace STAR.Config
 
 		/// <summary>
 		/// Within this lane the distance is returned unchanged. Past it, the length of each lane
-		/// entered is subtracted. At a two-way fork the branch whose GetStatistic is greater or
+		/// left behind is subtracted. At a two-way fork the branch whose GetStatistic is greater or
 		/// equal is taken, so ties go to the first branch. Three or more links stop the walk.
 		/// </summary>
 		public PathEx SearchAfter(float dist, int force, ERunDirection dir, out float remainDist)
@@ -233,8 +233,8 @@ namespace STAR.Config
 					if (retPath._children.Length == 1)
 					{
 						var ret1 = PathManagerEx.Instance[retPath._children[0]];
-						retPath = ret1;
 						dist -= retPath._distance;
+						retPath = ret1;
 						if (dist <= retPath._distance)
 						{
 							break;
@@ -244,8 +244,8 @@ namespace STAR.Config
 					{
 						var ret1 = PathManagerEx.Instance[retPath._children[0]];
 						var ret2 = PathManagerEx.Instance[retPath._children[1]];
-						retPath = ret1.GetStatistic(force) >= ret2.GetStatistic(force) ? ret1 : ret2;
 						dist -= retPath._distance;
+						retPath = ret1.GetStatistic(force) >= ret2.GetStatistic(force) ? ret1 : ret2;
 						if (dist <= retPath._distance)
 						{
 							break;
@@ -264,8 +264,8 @@ namespace STAR.Config
 					if (retPath._parents.Length == 1)
 					{
 						var ret1 = PathManagerEx.Instance[retPath._parents[0]];
-						retPath = ret1;
 						dist -= retPath._distance;
+						retPath = ret1;
 						if (dist <= retPath._distance)
 						{
 							break;
@@ -275,8 +275,8 @@ namespace STAR.Config
 					{
 						var ret1 = PathManagerEx.Instance[retPath._parents[0]];
 						var ret2 = PathManagerEx.Instance[retPath._parents[1]];
-						retPath = ret1.GetStatistic(force) >= ret2.GetStatistic(force) ? ret1 : ret2;
 						dist -= retPath._distance;
+						retPath = ret1.GetStatistic(force) >= ret2.GetStatistic(force) ? ret1 : ret2;
 						if (dist <= retPath._distance)
 						{
 							break;
@@ -797,6 +797,7 @@ namespace STAR.Config
 					return ;
 				}
 			}
+			var startDistance = distance;
 			var path = this;
 			while (path._children != null)
 			{
@@ -810,6 +811,7 @@ namespace STAR.Config
 				path.BC_SplInRange(sender, node, distance, skill);
 				return;
 			}
+			distance = startDistance;
 			path = this;
 			while (path._parents != null)
 			{
@@ -821,7 +823,7 @@ namespace STAR.Config
 					continue;
 				}
 				if (path._distance - node.Value.AbsPathDist + distance > skill.LevelData.range) break;
-				path.BC_SplInRange(sender, node, distance, skill);
+				path.BC_SplInRange(sender, node, path._distance + distance, skill);
 				return;
 			}
 		}
