@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using UnityEngine;
@@ -203,9 +204,9 @@ namespace STAR.Config
 
 					string parents = xml[ "parents" ];
 					string children = xml[ "children" ];
-					path._distance = float.Parse( xml[ "distance" ] );
+					path._distance = float.Parse( xml[ "distance" ], CultureInfo.InvariantCulture );
 					path._segments = new Segment[ int.Parse( xml[ "segments" ] ) ];
-					path._flat = float.Parse( xml[ "flat" ] );
+					path._flat = float.Parse( xml[ "flat" ], CultureInfo.InvariantCulture );
 
 					// An empty attribute means no links and stores null rather than an empty
 					// array; a missing attribute is null, not empty, and reaches Split.
@@ -258,9 +259,9 @@ namespace STAR.Config
 
                     seg._front = ConfigReader.ConvertStringToVector3( xml[ "front" ] );
                     seg._back = ConfigReader.ConvertStringToVector3( xml[ "back" ] );
-                    seg._distance = float.Parse( xml[ "distance" ] );
-                    seg._base = float.Parse( xml[ "base" ] );
-                    seg._rotation = float.Parse( xml[ "rotation" ] );
+                    seg._distance = float.Parse( xml[ "distance" ], CultureInfo.InvariantCulture );
+                    seg._base = float.Parse( xml[ "base" ], CultureInfo.InvariantCulture );
+                    seg._rotation = float.Parse( xml[ "rotation" ], CultureInfo.InvariantCulture );
                 }
             }
         }
