@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
+using System.Globalization;
 using UnityEngine;
 using STAR.Res;
 using STAR.Entity;
@@ -399,7 +400,7 @@ namespace STAR
 						uint makerID = uint.Parse(rd["id"]);
 						string path = rd["path"];
 						int parts = int.Parse(rd["parts"]);
-						float height = float.Parse(rd["height"]);
+						float height = float.Parse(rd["height"], CultureInfo.InvariantCulture);
 						
 						// AddMaker returns the same maker so its part slots can be filled by the
 						// group reader.
@@ -475,7 +476,7 @@ namespace STAR
                             uint filterID = uint.Parse(rd["filterID"]);
                             EEntityTypeFlags filterType = (EEntityTypeFlags)int.Parse(rd["filterType"]);
                             // A missing "chance" means the filter always applies (1.0).
-                            float chance = rd["chance"] == null ? 1.0f : float.Parse(rd["chance"]);
+                            float chance = rd["chance"] == null ? 1.0f : float.Parse(rd["chance"], CultureInfo.InvariantCulture);
 						    List<IEffect> list = new List<IEffect>(rd["count"] == null ? 3 : int.Parse(rd["count"]));
 						    _ProcessChildEffect(rd, list, "filter");
                             _effects[id] = new EffectFilterEffect(chance, filterID, filterType, list);
@@ -484,8 +485,8 @@ namespace STAR
 				    case "vibration":
                         {
                             uint id = uint.Parse(rd["id"]);
-						    float length = float.Parse(rd["length"]);
-						    float factor = float.Parse(rd["factor"]);
+						    float length = float.Parse(rd["length"], CultureInfo.InvariantCulture);
+						    float factor = float.Parse(rd["factor"], CultureInfo.InvariantCulture);
                             _effects[id] = new VibrationEffect(length, factor);
 						    break;
 					    }
@@ -511,7 +512,7 @@ namespace STAR
                             uint id = uint.Parse(rd["id"]);
 						    string path = rd["path"];
 						    string boneName = rd["bind"];
-						    float length = float.Parse(rd["length"]);
+						    float length = float.Parse(rd["length"], CultureInfo.InvariantCulture);
                             _effects[id] = new GfxEffect(path, boneName, length);
 						    break;
 					    }
@@ -563,7 +564,7 @@ namespace STAR
 						{
                             uint  filterID = uint.Parse(rd["filterID"]);
 							EEntityTypeFlags filterType = (EEntityTypeFlags)int.Parse(rd["filterType"]);
-							float chance = rd["chance"] == null ? 1.0f : float.Parse(rd["chance"]);
+							float chance = rd["chance"] == null ? 1.0f : float.Parse(rd["chance"], CultureInfo.InvariantCulture);
 							List<IEffect> list = new List<IEffect>(rd["count"] == null ? 3 : int.Parse(rd["count"]));
 							_ProcessChildEffect(rd, list, "filter");
 							effects.Add(new EffectFilterEffect(chance, filterID, filterType, list));
@@ -571,8 +572,8 @@ namespace STAR
 						}
 					case "vibration":
 						{
-							float length = float.Parse(rd["length"]);
-							float factor = float.Parse(rd["factor"]);
+							float length = float.Parse(rd["length"], CultureInfo.InvariantCulture);
+							float factor = float.Parse(rd["factor"], CultureInfo.InvariantCulture);
 							effects.Add(new VibrationEffect(length, factor));
 							break;
 						}
@@ -595,7 +596,7 @@ namespace STAR
 						{
 							string path = rd["path"];
 							string boneName = rd["bind"];
-							float length = float.Parse(rd["length"]);
+							float length = float.Parse(rd["length"], CultureInfo.InvariantCulture);
 							effects.Add(new GfxEffect(path, boneName, length));
 							break;
 						}
@@ -669,7 +670,7 @@ namespace STAR
 					{
                         uint id = uint.Parse(rd["id"]);
 						string path = rd["path"];
-						float height = float.Parse(rd["height"]);
+						float height = float.Parse(rd["height"], CultureInfo.InvariantCulture);
 						
 						// Shares the part table with maker parts, so a model id equal to a part id
 						// replaces it.
