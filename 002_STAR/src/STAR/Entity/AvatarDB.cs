@@ -64,8 +64,8 @@ namespace STAR.Entity
                 DownloadManager.Instance.FetchEmbedRes(id, _partDB[id].path).Load(OnPartLoaded);
             }
 			// Reads value right after starting the load; if it has not completed, value is still
-			// null and this line throws.
-			return _partDB[id].value.GetComponent< CACharacterPartial >();
+			// null and null is returned.
+			return _partDB[id].value == null ? null : _partDB[id].value.GetComponent< CACharacterPartial >();
 		}
 
         public AvatarPart FindAvatarPart(uint id)
