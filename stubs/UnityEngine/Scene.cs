@@ -259,11 +259,20 @@ namespace UnityEngine
             }
         }
 
-        public bool Play(string animation) { return m_States.ContainsKey(animation); }
+        private string m_Playing;
+
+        public bool Play(string animation)
+        {
+            m_Playing = animation;
+            return m_States.ContainsKey(animation);
+        }
 
         public void CrossFade(string animation)
         {
+            m_Playing = animation;
         }
+
+        public bool IsPlaying(string name) { return m_States.ContainsKey(name) && m_Playing == name; }
     }
 
     public class AudioClip : Object

@@ -668,9 +668,9 @@ namespace STAR.Entity
                 return;
             }
             
-            // Skips the restart when the default clip is idle, so an idling unit is not reset to
+            // Skips the restart when idle is already playing, so an idling unit is not reset to
             // frame 0.
-            if (_root.animation.clip.name == "idle")
+            if (_root.animation.IsPlaying("idle"))
             {
                 return;
             }
