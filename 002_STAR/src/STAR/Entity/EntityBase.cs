@@ -248,7 +248,8 @@ namespace STAR.Entity
 					float dist = s._base;
 				
 					// The backward search moves only toward lower segments. A negative value left
-					// over after no new path is found stays on segment 0 with a negative _segDist.
+					// over after no new path is found is clamped to the start of segment 0.
+					if (value < 0) value = 0;
 					while (value < dist)
 					{
 						if (_segment == 0)
