@@ -158,12 +158,17 @@ namespace STAR.Entity
         }
 
         /// <summary>
-        /// The rider is put back on the carrier's path before it leaves the list; the cast to
-        /// NPCEntity assumes only NPC riders are passed in.
+        /// The rider is put back on the carrier's path before it leaves the list; a non-NPC
+        /// rider was never tracked here, so it only reaches the base.
         /// </summary>
         public override void RemovePassenger(Entity e)
         {
             NPCEntity subEntity = e as NPCEntity;
+            if (subEntity == null)
+            {
+                base.RemovePassenger(e);
+                return;
+            }
             subEntity._parent = null;
             subEntity.Path = Path;
             subEntity.AbsPathDistFW = AbsPathDist;
