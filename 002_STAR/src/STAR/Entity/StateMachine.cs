@@ -122,6 +122,8 @@ public virtual void HandleEvent(EStateEvent newEvent)
 		break;
 
 	case EStateEvent.EnterStopMode:
+		if(evtState == State.Fallen)
+			return;
 		evtState = State.StopMode;
 		curEvent = newEvent;
 		PlayerManager.Instance.AddLateUpdate(LateJumpState);		
@@ -129,7 +131,7 @@ public virtual void HandleEvent(EStateEvent newEvent)
 
 	case EStateEvent.LeaveStopMode:
 		{
-			if(state == State.Fallen)//死亡则不再执行
+			if(state == State.Fallen || evtState == State.Fallen)//死亡则不再执行
 				return;
 			evtState = State.Walk;
 			curEvent = newEvent;
