@@ -46,7 +46,11 @@ namespace STAR.Entity
         {
             // A destroyed target ends the bullet at once, without any hit.
             if (!_validate)
+            {
+                _target.RemoveListener(EntityEventType.FALLEN, OnTargetFallen);
+                _bullet.Terminate();
                 return true;
+            }
 
             if (!_fallen)
                 _targetPos = _targetTransform.position;
@@ -106,8 +110,8 @@ namespace STAR.Entity
         }
 
         /// <summary>
-        /// Destroy ends the bullet silently. The FALLEN listener stays until Terminate, which is
-        /// never reached once the bullet is invalid.
+        /// Destroy ends the bullet silently. The FALLEN listener and the effect are released by
+        /// the next Update once the bullet is invalid.
         /// </summary>
         public void OnTargetDestroy(EntityBase sender, EntityEventArgs args)
         {
