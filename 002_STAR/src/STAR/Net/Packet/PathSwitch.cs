@@ -54,7 +54,7 @@ namespace STAR.Net.Packet {
         }
 
         public void Process() {
-            if (pathIndex > 0) {
+            if (pathIndex >= 0) {
                 PathEx path = PathManagerEx.Instance[pathIndex];
                 if (isChild) {
                     path._defaultChild = defaultIndex;
