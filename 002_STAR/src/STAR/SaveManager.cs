@@ -222,15 +222,15 @@ namespace STAR
                     try
                     {
                         var s = new XmlSerializer(typeof(SaveContainer));
-                        var fs = File.OpenRead(SAVEFILE);
-                        var settings = new XmlReaderSettings();
-                        // DTD processing and external entity resolution are off, so the file can't
-                        // pull in outside content.
-                        settings.ProhibitDtd = true;
-                        settings.XmlResolver = null;
-                        _save = s.Deserialize(XmlReader.Create(fs, settings)) as SaveContainer;
-                        fs.Close();
-                        fs.Dispose();
+                        using (var fs = File.OpenRead(SAVEFILE))
+                        {
+                            var settings = new XmlReaderSettings();
+                            // DTD processing and external entity resolution are off, so the file can't
+                            // pull in outside content.
+                            settings.ProhibitDtd = true;
+                            settings.XmlResolver = null;
+                            _save = s.Deserialize(XmlReader.Create(fs, settings)) as SaveContainer;
+                        }
                     }
                     catch (Exception)
                     {
