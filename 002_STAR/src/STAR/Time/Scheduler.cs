@@ -95,8 +95,8 @@ namespace STAR.Time
 
         public StopWatch()
         {
-            // The start time is game time, but Stop reads real time, so the two clocks differ.
-            _stop = _startup = Scheduler.Now;
+            // The start time is real time, the same clock that Stop reads.
+            _stop = _startup = UnityEngine.Time.realtimeSinceStartup;
         }
 
         /// <summary>
