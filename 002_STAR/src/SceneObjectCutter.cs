@@ -9,7 +9,7 @@ public class SceneObjectCutter : MonoBehaviour {
 	/// </summary>
 	public void DoCut()
 	{
-		if(transform.position.x+18 < PathManagerEx.FlatRight || transform.position.x-18>PathManagerEx.FlatLeft)
+		if(transform.position.x+18 < PathManagerEx.FlatLeft || transform.position.x-18>PathManagerEx.FlatRight)
 		{
 			Object.Destroy(gameObject);
 		}else
