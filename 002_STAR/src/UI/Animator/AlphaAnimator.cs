@@ -96,6 +96,7 @@ namespace UI.Animator
             m_bNeedPause = true;
             // The loop passes any sections that have fully elapsed, even when several fit into one
             // frame.
+            float fCycleStartTime = m_fStartTime;
             while (Time.time - m_fStartTime > m_lTime[m_iSectionIndex])
             {
                 m_fStartTime += m_lTime[m_iSectionIndex];
@@ -115,6 +116,9 @@ namespace UI.Animator
                         m_iRepeatCount--;
                         UISoundManager.Instance.PlaySound(m_eSound);
                     }
+                    if (m_fStartTime == fCycleStartTime)
+                        break;
+                    fCycleStartTime = m_fStartTime;
                 }
             }
 
