@@ -103,9 +103,8 @@ namespace UI.Animator
                 if (m_iSectionIndex >= m_lTime.Count || m_iSectionIndex >= m_lTargetColor.Count)
                 {
                     m_iSectionIndex = 0;
-                    // Repeats after the first start from black, not white, unlike a freshly reset
-                    // animator.
-                    m_fStartColor = Color.black;
+                    // Repeats start from white, like a freshly reset animator.
+                    m_fStartColor = Color.white;
                     if (m_iRepeatCount > 0)
                     {
                         m_iRepeatCount--;
