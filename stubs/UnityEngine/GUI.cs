@@ -37,6 +37,13 @@ namespace UnityEngine
         public static Color contentColor { get; set; } = Color.white;
         public static bool enabled { get; set; } = true;
 
+        /// <summary>The rotation and scale that the GUIUtility calls keep.</summary>
+        public static Matrix4x4 matrix
+        {
+            get { return new Matrix4x4 { rotation = GUIUtility.rotation, scale = GUIUtility.scale }; }
+            set { GUIUtility.rotation = value.rotation; GUIUtility.scale = value.scale; }
+        }
+
         /// <summary>Setting null puts back the default skin, as in Unity.</summary>
         public static GUISkin skin
         {
@@ -266,6 +273,18 @@ namespace UnityEngine
                 s_Offset = s_Offsets.Pop();
                 s_Clip = s_Clips.Pop();
             }
+        }
+    }
+
+    /// <summary>The GUI matrix as plain data: a rotation and a scale.</summary>
+    public struct Matrix4x4
+    {
+        internal float rotation;
+        internal Vector2 scale;
+
+        public static Matrix4x4 identity
+        {
+            get { return new Matrix4x4 { scale = Vector2.one }; }
         }
     }
 

@@ -18,6 +18,7 @@ namespace UI.Animator
         private UnityEngine.Vector2 m_fCurrentSize = UnityEngine.Vector2.one;   //目前大小
         private List<UnityEngine.Vector2> m_lTargetSize = new List<UnityEngine.Vector2>();    //目標大小
         private List<float> m_lTime = new List<float>();                        //時間，每一區段上面只能該區段的時間
+        private Matrix4x4 m_mPrevMatrix = Matrix4x4.identity;                    //縮放前的GUI矩陣
 
         /// <summary>
         /// Constructor.
@@ -41,9 +42,9 @@ namespace UI.Animator
             {
                 return;
             }
-            // Scaling by the reciprocal undoes this frame's scale. For example, a scale of 2 is
-            // undone by 0.5. A zero size component here divides by zero.
-            GUIUtility.ScaleAroundPivot(new Vector2(1.0f / m_fCurrentSize.x, 1.0f / m_fCurrentSize.y), m_v2PivotPoint);
+            // Restoring the matrix saved before this frame's scale undoes it, including a scale
+            // with a zero size component.
+            GUI.matrix = m_mPrevMatrix;
             m_bNeedPause = false;
         }
 
@@ -71,6 +72,7 @@ namespace UI.Animator
                     // The infinite hold recomputes the pivot so the held scale stays centred on
                     // the frame's current position.
                     m_v2PivotPoint = new Vector2(m_frmTarget.WorldPosition.x + m_frmTarget.Size.x / 2, m_frmTarget.WorldPosition.y + m_frmTarget.Size.y / 2);
+                    m_mPrevMatrix = GUI.matrix;
                     GUIUtility.ScaleAroundPivot(m_fCurrentSize, m_v2PivotPoint);
                     m_bNeedPause = true;
                 }
@@ -87,6 +89,15 @@ namespace UI.Animator
                 // to (2,2) gives (1.5,1.5).
                 m_fCurrentSize = m_fStartSize + ((Time.time - m_fStartTime) / m_lTime[m_iSectionIndex]) * (m_lTargetSize[m_iSectionIndex] - m_fStartSize);
                 m_v2PivotPoint = new Vector2(m_frmTarget.WorldPosition.x + m_frmTarget.Size.x / 2, m_frmTarget.WorldPosition.y + m_frmTarget.Size.y / 2);
+                m_mPrevMatrix = GUI.matrix;
+                GUIUtility.ScaleAroundPivot(m_fCurrentSize, m_v2PivotPoint);
+                m_bNeedPause = true;
+            }
+            else
+            {
+                m_fCurrentSize = m_lTargetSize[m_iSectionIndex];
+                m_v2PivotPoint = new Vector2(m_frmTarget.WorldPosition.x + m_frmTarget.Size.x / 2, m_frmTarget.WorldPosition.y + m_frmTarget.Size.y / 2);
+                m_mPrevMatrix = GUI.matrix;
                 GUIUtility.ScaleAroundPivot(m_fCurrentSize, m_v2PivotPoint);
                 m_bNeedPause = true;
             }
