@@ -82,9 +82,9 @@ namespace UI
             {
                 float a = Mathf.Sin(radian) * m_v2HalfSize.x;
                 float b = -Mathf.Cos(radian) * m_v2HalfSize.x;
-                // Unlike the first quadrant, this angle is a radian difference divided by 2 but
-                // passed where degrees are expected, so it yields only a fraction of a degree.
-                float angle = (radian - 3.1415927f / 2) / 2;
+                // Unlike the first quadrant, this angle is a radian difference divided by 2 and
+                // then converted to the degrees that the rotation expects.
+                float angle = (radian - 3.1415927f / 2) / 2 * Mathf.Rad2Deg;
                 Vector2 pos = new Vector2(WorldPosition.x + m_v2HalfSize.x + a / 2, WorldPosition.y + m_v2HalfSize.y + b);
                 GUIUtility.RotateAroundPivot(angle, pos);
                 GUI.DrawTexture(new Rect(WorldPosition.x + m_v2HalfSize.x,
@@ -107,7 +107,7 @@ namespace UI
             {
                 float a = -Mathf.Sin(radian) * m_v2HalfSize.x;
                 float b = -Mathf.Cos(radian) * m_v2HalfSize.x;
-                float angle = (radian - 3.1415927f) / 2;
+                float angle = (radian - 3.1415927f) / 2 * Mathf.Rad2Deg;
                 Vector2 pos = new Vector2(WorldPosition.x + (m_v2HalfSize.x - a) / 2, WorldPosition.y + m_v2HalfSize.y + b / 2);
                 GUIUtility.RotateAroundPivot(angle, pos);
                 GUI.DrawTexture(new Rect(WorldPosition.x,
