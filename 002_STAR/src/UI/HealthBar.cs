@@ -99,9 +99,8 @@ namespace UI
             float fDecay = 0;
             if (m_bHPChanging)
             {
-                // The start progress is added to elapsed time, so a larger pending change shortens
-                // the fade window.
-                float fPassTime = Time.time - m_fHPChangeStartTime + m_HPChangeStartProgress;
+                // Elapsed time since the change started drives the fade window.
+                float fPassTime = Time.time - m_fHPChangeStartTime;
                 if (fPassTime <= m_fHPChangeTime)
                 {
                     fDecay = 1 - fPassTime / m_fHPChangeTime;
