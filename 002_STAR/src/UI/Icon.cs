@@ -167,7 +167,7 @@ namespace UI
 				
 				m_bBeingDragged = false;
 			}
-			else if (m_bCanDrag && IsMouseRollover(v2MousePosition))
+			else if (m_bCanDrag && !Disabled && CanBeUsed && IsMouseRollover(v2MousePosition))
 			{
                 // On release without a drag, group selection takes precedence over m_eEvent, the
                 // reverse of the order used in RaiseEvent.
