@@ -101,10 +101,10 @@ namespace UI
 			{
 				GUI.DrawTexture (
 					new Rect (
-						WorldPosition.x + v2ProgressPositionOffset.x,
-						WorldPosition.y + v2ProgressPositionOffset.y,
-						(float)m_iProgressLength,
-						fProgressImageHeight
+						WorldPosition.x + m_v2ProgressPositionOffset.x - (m_eDirection == EDirectionType.righttoleft ? m_iProgressLength : 0),
+						WorldPosition.y + m_v2ProgressPositionOffset.y - (m_eDirection == EDirectionType.downtoup ? m_iProgressLength : 0),
+						(m_eDirection == EDirectionType.uptodown || m_eDirection == EDirectionType.downtoup) ? fProgressImageWidth : (float)m_iProgressLength,
+						(m_eDirection == EDirectionType.uptodown || m_eDirection == EDirectionType.downtoup) ? (float)m_iProgressLength : fProgressImageHeight
 						),
 					m_texInBackgroundImage);
 			}
