@@ -44,7 +44,7 @@ namespace UI
             base.Draw(bNeedAlign);
 
             //如果没有前置技能，那么不需要绘制连接线
-            if (m_iPremiseIndex < 0)
+            if (m_iPremiseIndex < 0 || m_texLineFromPremise == null)
             {
                 return;
             }
