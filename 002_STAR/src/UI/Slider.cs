@@ -83,6 +83,12 @@ namespace UI
                 // default, lefttoright.
                 m_eDirection = (EDirectionType)System.Enum.Parse(typeof(EDirectionType), strDirection.ToLower());
             }
+
+            if (m_eDirection == EDirectionType.uptodown || m_eDirection == EDirectionType.downtoup)
+            {
+                m_gsThumbStyle.fixedWidth = v2Size.x;
+                m_gsThumbStyle.fixedHeight = texThumbNormalImage.height;
+            }
         }
 
         /// <summary>
