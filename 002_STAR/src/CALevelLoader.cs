@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 using UnityEngine;
 
 using STAR;
@@ -55,7 +56,7 @@ public class CALevelLoader : MonoBehaviour
 				string pathCFG = rd["path"];
 				// Number of child elements under root, used only to scale the progress bar; a zero
 				// or missing count breaks the progress math or the parse.
-				float count = float.Parse(rd["count"]);
+				float count = float.Parse(rd["count"], CultureInfo.InvariantCulture);
 				float readcount = 0;
 				
 				if (firstLoad)
@@ -106,8 +107,8 @@ public class CALevelLoader : MonoBehaviour
 								// a path of length 100 with position 30 gives an absolute distance
 								// of 70.
 								float absDist = (dir == ERunDirection.Forward) ? 
-									(float.Parse(rd["position"])) :
-									(path._distance - float.Parse(rd["position"]));
+									(float.Parse(rd["position"], CultureInfo.InvariantCulture)) :
+									(path._distance - float.Parse(rd["position"], CultureInfo.InvariantCulture));
 								PathManagerEx.Instance.AddSlot(name, path, absDist, dir);
 								break;
 							case "item":
@@ -238,7 +239,7 @@ public class CALevelLoader : MonoBehaviour
 			        }
 			        else
 			        {
-			            tracker.Position = float.Parse(rd["default"]);
+			            tracker.Position = float.Parse(rd["default"], CultureInfo.InvariantCulture);
 			        }
 			
 			        scSceneProgram.CurrentScene._tracker = tracker;
@@ -270,7 +271,7 @@ public class CALevelLoader : MonoBehaviour
 						int arsenallevel = int.Parse(rd["level"]);
 						PathEx arsenalpath = PathManagerEx.Instance[rd["path"]];
 						ERunDirection arsenaldir = (rd["direction"] == "forward") ? ERunDirection.Forward : ERunDirection.Backward;
-						float arsenalpos = float.Parse(rd["position"]);
+						float arsenalpos = float.Parse(rd["position"], CultureInfo.InvariantCulture);
 						ArsenalEntity arsenal = p.SpawnArsenal(arsenalid, arsenallevel, arsenalpath, arsenaldir, arsenalpos);
 						arsenal.Show();
 						break;
@@ -281,8 +282,8 @@ public class CALevelLoader : MonoBehaviour
 						PathEx npcpath = PathManagerEx.Instance[rd["path"]];
 						ERunDirection npcdir = (rd["direction"] == "forward") ? ERunDirection.Forward : ERunDirection.Backward;
 						float npcdist = (npcdir == ERunDirection.Forward) ? 
-							(float.Parse(rd["position"])) :
-							(npcpath._distance - float.Parse(rd["position"]));
+							(float.Parse(rd["position"], CultureInfo.InvariantCulture)) :
+							(npcpath._distance - float.Parse(rd["position"], CultureInfo.InvariantCulture));
 						NPCEntity npc = p.SpawnNPC(npcid, npclevel, true, true, npcpath, npcdir, npcdist, false);
 						npc.Show();
 						npc.EnterSleep();
@@ -299,8 +300,8 @@ public class CALevelLoader : MonoBehaviour
 							PathEx homepath = PathManagerEx.Instance[rd["path"]];
 							ERunDirection homedir = (rd["direction"] == "forward") ? ERunDirection.Forward : ERunDirection.Backward;
 							float homepos = (homedir == ERunDirection.Forward) ?
-								(float.Parse(rd["position"])) :
-								(homepath._distance - float.Parse(rd["position"]));
+								(float.Parse(rd["position"], CultureInfo.InvariantCulture)) :
+								(homepath._distance - float.Parse(rd["position"], CultureInfo.InvariantCulture));
 							home = p.SpawnHome(uint.Parse(rd["id"]), homepath, homedir, homepos);
 
 							// Records the spawn point for force 1 as Left and any other force as
@@ -335,8 +336,8 @@ public class CALevelLoader : MonoBehaviour
 							PathEx heropath = PathManagerEx.Instance[rd["path"]];
 							ERunDirection herodir = (rd["direction"] == "forward") ? ERunDirection.Forward : ERunDirection.Backward;
 							float heropos = (herodir == ERunDirection.Forward) ?
-								(float.Parse(rd["position"])) :
-								(heropath._distance - float.Parse(rd["position"]));
+								(float.Parse(rd["position"], CultureInfo.InvariantCulture)) :
+								(heropath._distance - float.Parse(rd["position"], CultureInfo.InvariantCulture));
 							hero = p.SpawnHero(heroid, heropath, herodir, heropos);
 
 							if (p._ForceID == 1) { if (PathManagerEx.Instance.FindSlot("LeftHero") == null ) PathManagerEx.Instance.AddSlot("LeftHero", heropath, heropos, herodir); }
@@ -399,7 +400,7 @@ public class CALevelLoader : MonoBehaviour
 						uint mineid = uint.Parse(rd["id"]);
 						PathEx minepath = PathManagerEx.Instance[rd["path"]];
 						ERunDirection minedir = (rd["direction"] == "forward") ? ERunDirection.Forward : ERunDirection.Backward;
-						float minepos = float.Parse(rd["position"]);
+						float minepos = float.Parse(rd["position"], CultureInfo.InvariantCulture);
 						MineEntity mine = p.SpawnMine(mineid, minepath, minedir, minepos);
 						mine.Show();
 						break;
@@ -458,8 +459,8 @@ public class CALevelLoader : MonoBehaviour
             case "timer":
             case "定时器":
             {
-                float delay = float.Parse(rd["delay"]);
-                float interval = float.Parse(rd["interval"]);
+                float delay = float.Parse(rd["delay"], CultureInfo.InvariantCulture);
+                float interval = float.Parse(rd["interval"], CultureInfo.InvariantCulture);
                 int repeat = int.Parse(rd["repeat"]);
                 MultiActionTimerTrigger trigger = new MultiActionTimerTrigger(name, enabled, delay, interval, repeat);
 
@@ -738,7 +739,7 @@ public class CALevelLoader : MonoBehaviour
 		switch (caseType)
 		{
 			case "Random":
-				float theRate = float.Parse(rd["rate"]);
+				float theRate = float.Parse(rd["rate"], CultureInfo.InvariantCulture);
 				scc.AddCondition(new SCRandom(theRate));
 				break;
 

@@ -3,6 +3,7 @@ using System.Xml;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Globalization;
 using UnityEngine;
 
 public sealed class ConfigReader
@@ -89,7 +90,7 @@ public sealed class ConfigReader
 			return Screen.height;
 
 		float f = 0f;
-		if (!float.TryParse(str, out f))
+		if (!float.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out f))
 		{
 			UnityEngine.Debug.Log("UI config format error in ConvertStringToFloat: " + str);	
 		}
@@ -105,7 +106,7 @@ public sealed class ConfigReader
 		// helpers.
 		string[] strArray = str.Split(new char[]{','});
 
-		return new Vector3(float.Parse(strArray[0]),float.Parse(strArray[1]),float.Parse(strArray[2]));
+		return new Vector3(float.Parse(strArray[0], CultureInfo.InvariantCulture),float.Parse(strArray[1], CultureInfo.InvariantCulture),float.Parse(strArray[2], CultureInfo.InvariantCulture));
 	}
 	
 	/// <summary>
@@ -273,7 +274,7 @@ public sealed class ConfigReader
 					
 					float f = 0f;		
 					// A text that fails to parse counts as 0 and raises no error.
-					float.TryParse(beforeSymbol, out f);
+					float.TryParse(beforeSymbol, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out f);
 					tmp = f;
 					
 					numbers.Add(tmp);

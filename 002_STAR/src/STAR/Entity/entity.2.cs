@@ -2,6 +2,7 @@ using UnityEngine;
 using System.IO;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 using STAR.Config;
 using STAR.Player;
 using STAR.Util;
@@ -95,7 +96,7 @@ namespace STAR.Entity
 
 							if (xml["time"] != null)
 							{
-								cb.time = float.Parse(xml["time"]);
+								cb.time = float.Parse(xml["time"], CultureInfo.InvariantCulture);
 							}
 							else
 							{
@@ -141,7 +142,7 @@ namespace STAR.Entity
 
 							if (xml["time"] != null)
 							{
-								cb.time = float.Parse(xml["time"]);
+								cb.time = float.Parse(xml["time"], CultureInfo.InvariantCulture);
 							}
 
 							parent.Add(cb);
@@ -169,8 +170,8 @@ namespace STAR.Entity
 							// parse throws. stop counts as true only for the exact text "true".
 							cb.activeEffect = uint.Parse(xml["effect"]);
 							cb.attr = (EBuffAttr)int.Parse(xml["attr"]);
-							cb.time = float.Parse(xml["time"]);
-							cb.power = float.Parse(xml["power"]);
+							cb.time = float.Parse(xml["time"], CultureInfo.InvariantCulture);
+							cb.power = float.Parse(xml["power"], CultureInfo.InvariantCulture);
 							cb.enterStopMode = (xml["stop"] == "true") ? true : false;
 
 							parent.Add(cb);
@@ -196,7 +197,7 @@ namespace STAR.Entity
 
 							cb.activeEffect = uint.Parse(xml["effect"]);
 							cb.attr = (EBuffAttr)int.Parse(xml["attr"]);
-							cb.time = float.Parse(xml["time"]);
+							cb.time = float.Parse(xml["time"], CultureInfo.InvariantCulture);
 
 							parent.Add(cb);
 						}break;
@@ -206,11 +207,11 @@ namespace STAR.Entity
 													needID ? uint.Parse(xml["id"]) : 0,
 													(EBuffAttr)int.Parse(xml["attr"]),
 													bool.Parse(xml["startup"]),
-													float.Parse(xml["interval"]),
+													float.Parse(xml["interval"], CultureInfo.InvariantCulture),
 													int.Parse(xml["count"]),
 													uint.Parse(xml["effect"]),
-													float.Parse(xml["hp"]),
-													float.Parse(xml["mp"]));
+													float.Parse(xml["hp"], CultureInfo.InvariantCulture),
+													float.Parse(xml["mp"], CultureInfo.InvariantCulture));
 
 							if (xml["tid"] != null)
 							{
@@ -244,15 +245,15 @@ namespace STAR.Entity
 
 							cb.activeEffect = uint.Parse(xml["effect"]);
 							cb.attr = (EBuffAttr)int.Parse(xml["attr"]);
-							cb.time = float.Parse(xml["time"]);
+							cb.time = float.Parse(xml["time"], CultureInfo.InvariantCulture);
 
-							cb.HPFull = float.Parse(xml["hp"]);
-							cb.MPFull = float.Parse(xml["mp"]);
-							cb.AtkLO = float.Parse(xml["atk-low"]);
-							cb.AtkHI = float.Parse(xml["atk-hi"]);
-							cb.Armor = float.Parse(xml["armor"]);
-							cb.Resistance = float.Parse(xml["resistance"]);
-							cb.MoveSpeed = float.Parse(xml["speed"]);
+							cb.HPFull = float.Parse(xml["hp"], CultureInfo.InvariantCulture);
+							cb.MPFull = float.Parse(xml["mp"], CultureInfo.InvariantCulture);
+							cb.AtkLO = float.Parse(xml["atk-low"], CultureInfo.InvariantCulture);
+							cb.AtkHI = float.Parse(xml["atk-hi"], CultureInfo.InvariantCulture);
+							cb.Armor = float.Parse(xml["armor"], CultureInfo.InvariantCulture);
+							cb.Resistance = float.Parse(xml["resistance"], CultureInfo.InvariantCulture);
+							cb.MoveSpeed = float.Parse(xml["speed"], CultureInfo.InvariantCulture);
 
 							parent.Add(cb);
 						}break;
@@ -299,7 +300,7 @@ namespace STAR.Entity
 							}
 
 							proto.ResModelID = uint.Parse(xmlReader["model"]);
-							proto.ResModelLine = float.Parse(xmlReader["line"]);
+							proto.ResModelLine = float.Parse(xmlReader["line"], CultureInfo.InvariantCulture);
 
 							if(xmlReader["res-spawn"] != null)
 							proto.ResSpawnEffect = uint.Parse(xmlReader["res-spawn"]);
@@ -310,7 +311,7 @@ namespace STAR.Entity
 							if(xmlReader["res-fallen"]!=null)
 							proto.ResFallenEffect = uint.Parse(xmlReader["res-fallen"]);
 
-							proto.SpawnInterval = float.Parse(xmlReader["spawn-interval"]);
+							proto.SpawnInterval = float.Parse(xmlReader["spawn-interval"], CultureInfo.InvariantCulture);
 							proto.AtkType = (EAttackDamageType)int.Parse(xmlReader["atk-type"]);
 							proto.ArmorType = (EArmorType)int.Parse(xmlReader["armor-type"]);
 
@@ -402,41 +403,41 @@ namespace STAR.Entity
 					levelDatas[index].preBuffID = uint.Parse(xml["prebuff"]);
 
 					if(xml["sight"]!=null)
-					levelDatas[index].sightField = float.Parse(xml["sight"]);
+					levelDatas[index].sightField = float.Parse(xml["sight"], CultureInfo.InvariantCulture);
 
-					levelDatas[index].property.HP = float.Parse(xml["hp"]);
-					levelDatas[index].property.MP = float.Parse(xml["mp"]);
+					levelDatas[index].property.HP = float.Parse(xml["hp"], CultureInfo.InvariantCulture);
+					levelDatas[index].property.MP = float.Parse(xml["mp"], CultureInfo.InvariantCulture);
 
 					// A missing attribute gives null, TryParse fails, and the full value falls
 					// back to the current value. For example, hp="300" with no hp-full gives
 					// HPFull 300.
-					if (!float.TryParse(xml["hp-full"], out levelDatas[index].property.HPFull))
+					if (!float.TryParse(xml["hp-full"], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out levelDatas[index].property.HPFull))
 					{
 						levelDatas[index].property.HPFull = levelDatas[index].property.HP;
 					}
 
-					if (!float.TryParse(xml["mp-full"], out levelDatas[index].property.MPFull))
+					if (!float.TryParse(xml["mp-full"], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out levelDatas[index].property.MPFull))
 					{
 						levelDatas[index].property.MPFull = levelDatas[index].property.MP;
 					}
 
-					levelDatas[index].property.MR       = float.Parse(xml["mr"]);
-					levelDatas[index].property.AP       = float.Parse(xml["ap"]);
-					levelDatas[index].property.AtkLO    = float.Parse(xml["atk-low"]);
-					levelDatas[index].property.AtkHI    = float.Parse(xml["atk-hi"]);
-					levelDatas[index].property.Armor    = float.Parse(xml["armor"]);
-					levelDatas[index].property.Resistance = float.Parse(xml["resistance"]);
+					levelDatas[index].property.MR       = float.Parse(xml["mr"], CultureInfo.InvariantCulture);
+					levelDatas[index].property.AP       = float.Parse(xml["ap"], CultureInfo.InvariantCulture);
+					levelDatas[index].property.AtkLO    = float.Parse(xml["atk-low"], CultureInfo.InvariantCulture);
+					levelDatas[index].property.AtkHI    = float.Parse(xml["atk-hi"], CultureInfo.InvariantCulture);
+					levelDatas[index].property.Armor    = float.Parse(xml["armor"], CultureInfo.InvariantCulture);
+					levelDatas[index].property.Resistance = float.Parse(xml["resistance"], CultureInfo.InvariantCulture);
 					
-					levelDatas[index].property.Stamina  = float.Parse(xml["stamina"]);
-					levelDatas[index].property.Agility  = float.Parse(xml["agility"]);
-					levelDatas[index].property.Intelligence = float.Parse(xml["intelligence"]);
-					levelDatas[index].property.Recovery = float.Parse(xml["recovery"]);
+					levelDatas[index].property.Stamina  = float.Parse(xml["stamina"], CultureInfo.InvariantCulture);
+					levelDatas[index].property.Agility  = float.Parse(xml["agility"], CultureInfo.InvariantCulture);
+					levelDatas[index].property.Intelligence = float.Parse(xml["intelligence"], CultureInfo.InvariantCulture);
+					levelDatas[index].property.Recovery = float.Parse(xml["recovery"], CultureInfo.InvariantCulture);
 
-					levelDatas[index].property.MoveSpeed = float.Parse(xml["move-speed"]);
-					levelDatas[index].property.MoveSpeedMax = float.Parse(xml["move-speed-max"]);
+					levelDatas[index].property.MoveSpeed = float.Parse(xml["move-speed"], CultureInfo.InvariantCulture);
+					levelDatas[index].property.MoveSpeedMax = float.Parse(xml["move-speed-max"], CultureInfo.InvariantCulture);
 					levelDatas[index].property.Capacity = int.Parse(xml["capacity"]);
 					levelDatas[index].property.Resource	= int.Parse(xml["resource"]);
-					levelDatas[index].property.Scale	= float.Parse(xml["scale"]);
+					levelDatas[index].property.Scale	= float.Parse(xml["scale"], CultureInfo.InvariantCulture);
 
 					++index;
 				}
@@ -495,13 +496,13 @@ namespace STAR.Entity
 										data.bu_traceable = bool.Parse(xmlReader["bu_traceable"]);
 
 									if (xmlReader["bu_speed"] != null)
-										data.bu_speed = float.Parse(xmlReader["bu_speed"]);
+										data.bu_speed = float.Parse(xmlReader["bu_speed"], CultureInfo.InvariantCulture);
 
 									if (xmlReader["bu_height"] != null)
-										data.bu_height = float.Parse(xmlReader["bu_height"]);
+										data.bu_height = float.Parse(xmlReader["bu_height"], CultureInfo.InvariantCulture);
 
 									if (xmlReader["bu_distance"] != null)
-										data.bu_distance = float.Parse(xmlReader["bu_distance"]);
+										data.bu_distance = float.Parse(xmlReader["bu_distance"], CultureInfo.InvariantCulture);
 
 									data.hitArtObjectEffect = uint.Parse(xmlReader["a-h-effect"]);
 									data.bu_ArtModel = uint.Parse(xmlReader["a-b-model"]);
@@ -560,10 +561,10 @@ namespace STAR.Entity
 				{
 					data.levelData[index] = new SkillLevelData();
 
-					data.levelData[index].coolDown = float.Parse(xml["cooldown"]);
+					data.levelData[index].coolDown = float.Parse(xml["cooldown"], CultureInfo.InvariantCulture);
 
 					if(xml["mp"]!=null)
-					data.levelData[index].mp = float.Parse(xml["mp"]);
+					data.levelData[index].mp = float.Parse(xml["mp"], CultureInfo.InvariantCulture);
 
 					if(xml["upg-price"] != null)
 					data.levelData[index].upgradePrice = int.Parse(xml["upg-price"]);
@@ -571,19 +572,19 @@ namespace STAR.Entity
 					if(xml["upg-lv"]!=null)
 					data.levelData[index].upgradeHeroLevel = int.Parse(xml["upg-lv"]);
 
-					data.levelData[index].spellPower = float.Parse(xml["spell-power"]);
+					data.levelData[index].spellPower = float.Parse(xml["spell-power"], CultureInfo.InvariantCulture);
 					data.levelData[index].targetCount = int.Parse(xml["target-count"]);
-					data.levelData[index].minObjectRange = float.Parse(xml["min-object-range"]);
-					data.levelData[index].maxObjectRange = float.Parse(xml["max-object-range"]);
-					data.levelData[index].readyTime  = float.Parse(xml["ready-time"]);
+					data.levelData[index].minObjectRange = float.Parse(xml["min-object-range"], CultureInfo.InvariantCulture);
+					data.levelData[index].maxObjectRange = float.Parse(xml["max-object-range"], CultureInfo.InvariantCulture);
+					data.levelData[index].readyTime  = float.Parse(xml["ready-time"], CultureInfo.InvariantCulture);
 					data.levelData[index].activeCount = int.Parse(xml["active-count"]);
-					data.levelData[index].activeDelay= float.Parse(xml["active-delay"]);
-					data.levelData[index].activeEndWait= float.Parse(xml["active-end-wait"]);
+					data.levelData[index].activeDelay= float.Parse(xml["active-delay"], CultureInfo.InvariantCulture);
+					data.levelData[index].activeEndWait= float.Parse(xml["active-end-wait"], CultureInfo.InvariantCulture);
 
 					if(xml["active-idle"]!=null)
-					data.levelData[index].activeIdle= float.Parse(xml["active-idle"]);
+					data.levelData[index].activeIdle= float.Parse(xml["active-idle"], CultureInfo.InvariantCulture);
 
-					data.levelData[index].range = float.Parse(xml["range"]);
+					data.levelData[index].range = float.Parse(xml["range"], CultureInfo.InvariantCulture);
 
 					if(xml["param1"]!=null)
 					data.levelData[index].floatParam1 = (float)uint.Parse(xml["param1"]);
@@ -598,7 +599,7 @@ namespace STAR.Entity
 					}
 					if (xml["link-ch"] != null)
 					{
-						data.levelData[index].linkChance = float.Parse(xml["link-ch"]);
+						data.levelData[index].linkChance = float.Parse(xml["link-ch"], CultureInfo.InvariantCulture);
 					}
 
 
