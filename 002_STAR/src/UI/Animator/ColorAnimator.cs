@@ -92,8 +92,8 @@ namespace UI.Animator
             SetColor(m_fCurrentColor);
             m_bNeedPause = true;
             // This loop skips every stage that elapsed since the last frame, so a long frame may
-            // pass several stages at once. A zero stage time never advances and makes the loop
-            // spin.
+            // pass several stages at once. A cycle that takes no time ends it.
+            float fCycleStartTime = m_fStartTime;
             while (Time.time - m_fStartTime > m_lTime[m_iSectionIndex])
             {
                 m_fStartTime += m_lTime[m_iSectionIndex];
@@ -109,6 +109,9 @@ namespace UI.Animator
                     {
                         m_iRepeatCount--;
                     }
+                    if (m_fStartTime == fCycleStartTime)
+                        break;
+                    fCycleStartTime = m_fStartTime;
                 }
             }
         }

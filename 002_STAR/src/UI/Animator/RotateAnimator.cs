@@ -88,8 +88,9 @@ namespace UI.Animator
                 GUIUtility.RotateAroundPivot(m_fCurrentAngle, m_v2PivotPoint);
                 m_bNeedPause = true;
             }
-            // Multiple elapsed stages are skipped in one frame. A zero stage time makes this loop
-            // spin forever.
+            // Multiple elapsed stages are skipped in one frame. A cycle that takes no time ends
+            // this loop.
+            float fCycleStartTime = m_fStartTime;
             while (Time.time - m_fStartTime > m_lTime[m_iSectionIndex])
             {
                 m_fStartTime += m_lTime[m_iSectionIndex];
@@ -104,6 +105,9 @@ namespace UI.Animator
                     {
                         m_iRepeatCount--;
                     }
+                    if (m_fStartTime == fCycleStartTime)
+                        break;
+                    fCycleStartTime = m_fStartTime;
                 }
             }
         }

@@ -103,6 +103,7 @@ namespace UI.Animator
             }
             // Stages that ended since the last frame are consumed here, each one's target becoming
             // the next stage's start.
+            float fCycleStartTime = m_fStartTime;
             while (Time.time - m_fStartTime > m_lTime[m_iSectionIndex])
             {
                 m_fStartTime += m_lTime[m_iSectionIndex];
@@ -117,6 +118,9 @@ namespace UI.Animator
                     {
                         m_iRepeatCount--;
                     }
+                    if (m_fStartTime == fCycleStartTime)
+                        break;
+                    fCycleStartTime = m_fStartTime;
                 }
             }
         }
