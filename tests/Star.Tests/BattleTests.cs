@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using STAR.Entity;
 using STAR.Player;
 using UI;
 using Xunit;
@@ -105,9 +107,30 @@ namespace Star.Tests
         }
 
         [Fact]
+        public void UnitDataIsReadAlikeOnADeviceWhereACommaMarksDecimals()
+        {
+            CultureInfo before = CultureInfo.CurrentCulture;
+            CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = comma;
+            try
+            {
+                Assert.Equal(1.5f, new EntityFactory().FindEntityData(211001).levelData[0].property.MoveSpeed);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = before;
+            }
+        }
+
+        [Fact]
         public void LosingTheHeroEndsInDefeatAndOpensNothing()
         {
             Game.StartBattle();
+            HeroEntity hero = PlayerManager.Instance.Main.Hero;
+            Assert.True(Game.RunUntil(() => hero._property.HP < hero._property.HPFull, 20000));
+            Assert.Equal(hero._property.HP / hero._property.HPFull, ((HealthBar)Game.Find("Battle/HeroLeft/HP")).Progress);
             Assert.True(Game.RunUntil(() => Game.Shows("BattleEndLose"), 20000));
             Game.Tap("BattleEndLose/Confirm");
             Game.RunUntil(() => Game.Shows("ChooseLevel"), 200);

@@ -55,6 +55,13 @@ namespace Star.Tests
             Game.Frames(30);
             Assert.True(enemy._property.HP < hp || !enemy.Alive);
             Assert.True(Game.RunUntil(() => !Game.Find("Battle/Skills/Skill1/Ready").Visible && !smash.IsCDing, 600));
+            // A click-cast skill dragged onto the field is not cast when it is let go.
+            hero.SetMana(100);
+            Game.Press(Game.Centre("Battle/Skills/Skill1"), OnScreen(hero.Character.transform.position));
+            Game.Release();
+            Game.Frames(30);
+            Assert.False(smash.IsCDing);
+            Assert.Equal(100, hero._property.MP, 0);
 
             Icon bolt = (Icon)Game.Find("Battle/Skills/Skill2");
             Assert.True(Game.RunUntil(() => !bolt.IsCDing && NearestEnemy() != null && OnScreen(NearestEnemy().Character.transform.position).x < 900, 3000));

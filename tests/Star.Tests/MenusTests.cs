@@ -99,6 +99,8 @@ namespace Star.Tests
         public void ASkillUpgradeNeedsTheHeroLevelOfItsNextStep()
         {
             OpenLineup(5000);
+            // The hero's stored level 1 of 0 to 2 shows as 2, one below the top.
+            Assert.Equal("2", Text("Lineup/Widgets/LineupDetails/Hero/DescriptionAndExp/Level"));
             Game.Tap("Lineup/Widgets/LineupButtonGroup/LineupButtons/Lineup1");
             Assert.True(Game.Find("Lineup/Widgets/LineupDetails/SkillInfo").Visible);
             Game.Tap("Lineup/Widgets/LineupDetails/SkillInfo/Skills/Skill1/Upgrade");
