@@ -83,28 +83,28 @@ public class CACharacterMaker : IGenerator
 	{
 		// First pass checks that every id resolves and totals the bone count. If any part is
 		// missing, oldRoot is returned unchanged, which may be null.
-		int num = 0;
+		int boneCount = 0;
 		for (int i = 0; i < ids.Length; i++)
 		{
-			CACharacterPartial cACharacterPartial = Singleton<AvatarDB>.Instance.FindPartial(ids[i]);
-			if (cACharacterPartial == null)
+			CACharacterPartial partial = Singleton<AvatarDB>.Instance.FindPartial(ids[i]);
+			if (partial == null)
 			{
 				return oldRoot;
 			}
-			num += cACharacterPartial.bones.Count;
+			boneCount += partial.bones.Count;
 		}
 		if (oldRoot == null)
 		{
 			oldRoot = UnityEngine.Object.Instantiate(_root) as GameObject;
 		}
-		SkinnedMeshRenderer component = oldRoot.GetComponent<SkinnedMeshRenderer>();
-		List<Material> list = new List<Material>();
-		List<Transform> list2 = new List<Transform>(num);
-		List<CombineInstance> list3 = new List<CombineInstance>(1);
+		SkinnedMeshRenderer rootRenderer = oldRoot.GetComponent<SkinnedMeshRenderer>();
+		List<Material> materials = new List<Material>();
+		List<Transform> bones = new List<Transform>(boneCount);
+		List<CombineInstance> combine = new List<CombineInstance>(1);
 		for (int j = 0; j < ids.Length; j++)
 		{
-			CACharacterPartial cACharacterPartial2 = Singleton<AvatarDB>.Instance.FindPartial(ids[j]);
-			Mesh sharedMesh = cACharacterPartial2.GetComponent<SkinnedMeshRenderer>().sharedMesh;
+			CACharacterPartial partial = Singleton<AvatarDB>.Instance.FindPartial(ids[j]);
+			Mesh sharedMesh = partial.GetComponent<SkinnedMeshRenderer>().sharedMesh;
 			// Each submesh becomes its own CombineInstance. Combining with mergeSubMeshes false
 			// keeps one material per submesh, matching the order of the material list.
 			for (int k = 0; k < sharedMesh.subMeshCount; k++)
@@ -112,41 +112,40 @@ public class CACharacterMaker : IGenerator
 				CombineInstance item = default(CombineInstance);
 				item.mesh = sharedMesh;
 				item.subMeshIndex = k;
-				list3.Add(item);
+				combine.Add(item);
 			}
-			GameObject gameObject = (UnityEngine.Object.Instantiate(cACharacterPartial2.gameObject) as GameObject);
-			Transform[] componentsInChildren = oldRoot.GetComponentsInChildren<Transform>();
-			foreach (string bone in cACharacterPartial2.bones)
+			GameObject partClone = UnityEngine.Object.Instantiate(partial.gameObject) as GameObject;
+			Transform[] rootTransforms = oldRoot.GetComponentsInChildren<Transform>();
+			foreach (string bone in partial.bones)
 			{
-				Transform[] array = componentsInChildren;
-				foreach (Transform transform in array)
+				foreach (Transform transform in rootTransforms)
 				{
 					// Bones are matched by name against the root's hierarchy. A bone with no match
 					// is skipped, which shifts the indices of later bones.
 					if (transform.name == bone)
 					{
-						list2.Add(transform);
+						bones.Add(transform);
 						break;
 					}
 				}
 			}
-			SkinnedMeshRenderer component2 = gameObject.GetComponent<SkinnedMeshRenderer>();
-			for (int m = 0; m < component2.materials.Length; m++)
+			SkinnedMeshRenderer partRenderer = partClone.GetComponent<SkinnedMeshRenderer>();
+			for (int m = 0; m < partRenderer.materials.Length; m++)
 			{
 				// Materials are renamed after the temporary part clone before it is destroyed.
-				component2.materials[m].name = gameObject.name;
+				partRenderer.materials[m].name = partClone.name;
 			}
-			list.AddRange(component2.materials);
-			UnityEngine.Object.Destroy(gameObject);
+			materials.AddRange(partRenderer.materials);
+			UnityEngine.Object.Destroy(partClone);
 		}
 		Mesh mesh = new Mesh();
 		mesh.name = "instance";
-		mesh.CombineMeshes(list3.ToArray(), false, false);
-		component.bones = list2.ToArray();
-		component.materials = list.ToArray();
-		component.sharedMesh = mesh;
+		mesh.CombineMeshes(combine.ToArray(), false, false);
+		rootRenderer.bones = bones.ToArray();
+		rootRenderer.materials = materials.ToArray();
+		rootRenderer.sharedMesh = mesh;
 		// updateWhenOffscreen is turned off, so offscreen characters skip skinned-bounds updates.
-		component.updateWhenOffscreen = false;
+		rootRenderer.updateWhenOffscreen = false;
 		return oldRoot;
 	}
 

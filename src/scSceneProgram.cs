@@ -69,13 +69,11 @@ public class scSceneProgram : MonoBehaviour, IDragListener
 
 	public void ResetAudioSourceVolume()
 	{
-		AudioSource[] componentsInChildren = this.GetComponentsInChildren<AudioSource>();
-		AudioSource[] array = componentsInChildren;
-		foreach (AudioSource audioSource in array)
+		foreach (AudioSource audioSource in GetComponentsInChildren<AudioSource>())
 		{
 			if (SettingManager.SettingData.EnableMusic)
 			{
-				audioSource.volume = (float)SettingManager.SettingData.MusicValue / 10f;
+				audioSource.volume = SettingManager.SettingData.MusicValue / 10f;
 			}
 			else
 			{
@@ -86,9 +84,7 @@ public class scSceneProgram : MonoBehaviour, IDragListener
 
 	public void SetAudioSourceVolume(float fVolume)
 	{
-		AudioSource[] componentsInChildren = this.GetComponentsInChildren<AudioSource>();
-		AudioSource[] array = componentsInChildren;
-		foreach (AudioSource audioSource in array)
+		foreach (AudioSource audioSource in GetComponentsInChildren<AudioSource>())
 		{
 			audioSource.volume = fVolume;
 		}
@@ -103,9 +99,7 @@ public class scSceneProgram : MonoBehaviour, IDragListener
 		{
 			return;
 		}
-		SceneObjectCutter[] componentsInChildren = GetComponentsInChildren<SceneObjectCutter>();
-		SceneObjectCutter[] array = componentsInChildren;
-		foreach (SceneObjectCutter sceneObjectCutter in array)
+		foreach (SceneObjectCutter sceneObjectCutter in GetComponentsInChildren<SceneObjectCutter>())
 		{
 			sceneObjectCutter.DoCut();
 		}
@@ -114,41 +108,41 @@ public class scSceneProgram : MonoBehaviour, IDragListener
 		// parent, 2 units right of the first segment's front.
 		if (Singleton<PlayerManager>.Instance.Main is SinglePlayer || CANewConnector.Mode == STAR.Net.ModeType.MASTER)
 		{
-			for (int k = 0; k < Singleton<PathManagerEx>.Instance.Count; k++)
+			for (int i = 0; i < Singleton<PathManagerEx>.Instance.Count; i++)
 			{
-				PathEx pathEx = Singleton<PathManagerEx>.Instance[k];
-				if (pathEx._children != null && pathEx._children.Length > 1)
+				PathEx path = Singleton<PathManagerEx>.Instance[i];
+				if (path._children != null && path._children.Length > 1)
 				{
-					GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("SceneItem/switch")) as GameObject;
-					CAPathSwitch component = gameObject.GetComponent<CAPathSwitch>();
-					gameObject.layer = Singleton<DataCenter>.Instance.LayerPathSelFW;
-					component.path = pathEx;
-					gameObject.transform.parent = base.transform;
-					gameObject.transform.position = pathEx._segments[pathEx._segments.Length - 1]._back - new Vector3(2f, 0f);
-					component.leftPlayer = true;
-					component.BindHandler();
+					GameObject lever = UnityEngine.Object.Instantiate(Resources.Load("SceneItem/switch")) as GameObject;
+					CAPathSwitch pathSwitch = lever.GetComponent<CAPathSwitch>();
+					lever.layer = Singleton<DataCenter>.Instance.LayerPathSelFW;
+					pathSwitch.path = path;
+					lever.transform.parent = base.transform;
+					lever.transform.position = path._segments[path._segments.Length - 1]._back - new Vector3(2f, 0f);
+					pathSwitch.leftPlayer = true;
+					pathSwitch.BindHandler();
 					// BindHandler must come before DoSwitch so the first switch goes through the
 					// bound handler.
-					component.DoSwitch();
+					pathSwitch.DoSwitch();
 				}
 			}
 		}
 		else
 		{
-			for (int j = 0; j < Singleton<PathManagerEx>.Instance.Count; j++)
+			for (int i = 0; i < Singleton<PathManagerEx>.Instance.Count; i++)
 			{
-				PathEx pathEx2 = Singleton<PathManagerEx>.Instance[j];
-				if (pathEx2._parents != null && pathEx2._parents.Length > 1)
+				PathEx path = Singleton<PathManagerEx>.Instance[i];
+				if (path._parents != null && path._parents.Length > 1)
 				{
-					GameObject gameObject2 = UnityEngine.Object.Instantiate(Resources.Load("SceneItem/switch")) as GameObject;
-					CAPathSwitch component2 = gameObject2.GetComponent<CAPathSwitch>();
-					gameObject2.layer = Singleton<DataCenter>.Instance.LayerPathSelFW;
-					component2.path = pathEx2;
-					gameObject2.transform.parent = base.transform;
-					gameObject2.transform.position = pathEx2._segments[0]._front + new Vector3(2f, 0f);
-					component2.leftPlayer = false;
-					component2.BindHandler();
-					component2.DoSwitch();
+					GameObject lever = UnityEngine.Object.Instantiate(Resources.Load("SceneItem/switch")) as GameObject;
+					CAPathSwitch pathSwitch = lever.GetComponent<CAPathSwitch>();
+					lever.layer = Singleton<DataCenter>.Instance.LayerPathSelFW;
+					pathSwitch.path = path;
+					lever.transform.parent = base.transform;
+					lever.transform.position = path._segments[0]._front + new Vector3(2f, 0f);
+					pathSwitch.leftPlayer = false;
+					pathSwitch.BindHandler();
+					pathSwitch.DoSwitch();
 				}
 			}
 		}
@@ -175,7 +169,7 @@ public class scSceneProgram : MonoBehaviour, IDragListener
 	public void OpenTargetSelector(Skill skill, bool isFriend)
 	{
 		_targetSelectorVisible = true;
-		Dictionary<string, Color> dictionary = new Dictionary<string, Color>();
+		Dictionary<string, Color> tints = new Dictionary<string, Color>();
 		if (_targetSelector == null)
 		{
 			UnityEngine.Object original = Resources.Load("Effect/skill");
@@ -204,33 +198,31 @@ public class scSceneProgram : MonoBehaviour, IDragListener
 			}
 			else
 			{
-				float num = skill.LevelData.range + 1f;
-				_targetSelector.transform.localScale = new Vector3(num, 1f, num);
+				float size = skill.LevelData.range + 1f;
+				_targetSelector.transform.localScale = new Vector3(size, 1f, size);
 			}
 		}
 		if (isFriend)
 		{
-			dictionary["1 (Instance)"] = new Color(0.5686275f, 0.44313726f, 0.30588236f, 0.5019608f);
-			dictionary["2 (Instance)"] = new Color(0.89411765f, 0.8627451f, 0.30588236f, 0.5019608f);
-			dictionary["3 (Instance)"] = new Color(1f, 0.7058824f, 0.16470589f, 0.5019608f);
-			dictionary["4 (Instance)"] = new Color(1f, 0.5647059f, 0f, 0.30980393f);
+			tints["1 (Instance)"] = new Color(0.5686275f, 0.44313726f, 0.30588236f, 0.5019608f);
+			tints["2 (Instance)"] = new Color(0.89411765f, 0.8627451f, 0.30588236f, 0.5019608f);
+			tints["3 (Instance)"] = new Color(1f, 0.7058824f, 0.16470589f, 0.5019608f);
+			tints["4 (Instance)"] = new Color(1f, 0.5647059f, 0f, 0.30980393f);
 		}
 		else
 		{
-			dictionary["1 (Instance)"] = new Color(0.74509805f, 0.27450982f, 0.27450982f, 0.5019608f);
-			dictionary["2 (Instance)"] = new Color(0.89411765f, 0.8627451f, 0.30588236f, 0.5019608f);
-			dictionary["3 (Instance)"] = new Color(1f, 0.16470589f, 0.16470589f, 0.5019608f);
-			dictionary["4 (Instance)"] = new Color(1f, 0f, 0f, 0.30980393f);
+			tints["1 (Instance)"] = new Color(0.74509805f, 0.27450982f, 0.27450982f, 0.5019608f);
+			tints["2 (Instance)"] = new Color(0.89411765f, 0.8627451f, 0.30588236f, 0.5019608f);
+			tints["3 (Instance)"] = new Color(1f, 0.16470589f, 0.16470589f, 0.5019608f);
+			tints["4 (Instance)"] = new Color(1f, 0f, 0f, 0.30980393f);
 		}
-		Renderer[] componentsInChildren = _targetSelector.GetComponentsInChildren<Renderer>();
-		Renderer[] array = componentsInChildren;
-		foreach (Renderer renderer in array)
+		foreach (Renderer renderer in _targetSelector.GetComponentsInChildren<Renderer>())
 		{
 			// Colors are matched by material instance name, so only materials named "1"–"4" with
 			// Unity's " (Instance)" suffix get tinted.
-			if (renderer.material != null && dictionary.ContainsKey(renderer.material.name))
+			if (renderer.material != null && tints.ContainsKey(renderer.material.name))
 			{
-				renderer.material.SetColor("_TintColor", dictionary[renderer.material.name]);
+				renderer.material.SetColor("_TintColor", tints[renderer.material.name]);
 			}
 		}
 	}
@@ -313,11 +305,10 @@ public class scSceneProgram : MonoBehaviour, IDragListener
 		Singleton<TriggerManager>.Instance.ClearBattleTriggers();
 		Singleton<PlayerManager>.Instance.CleanupAfterBattle();
 		Singleton<PathManagerEx>.Instance.Cleanup4GameRestart();
-		GameObject gameObject = new GameObject("_loader_");
-		CALevelLoader cALevelLoader = gameObject.AddComponent<CALevelLoader>();
-		cALevelLoader.LevelConfig = CurrentConfig;
-		cALevelLoader.SinglePlay = true;
-		cALevelLoader.IsRestartGame = true;
+		CALevelLoader loader = new GameObject("_loader_").AddComponent<CALevelLoader>();
+		loader.LevelConfig = CurrentConfig;
+		loader.SinglePlay = true;
+		loader.IsRestartGame = true;
 	}
 
 	private void OnDestroy()
@@ -367,9 +358,9 @@ public class scSceneProgram : MonoBehaviour, IDragListener
 		float position = _tracker.Position;
 		// The drag maps pixels to track position through Length*14. On a track of length 10, a
 		// 140px drag moves it by 1.0.
-		float num = _startPos + (_startPoint - v2Position.x) / (_tracker.Length * 14f);
-		_tracker.Position = num;
-		_dragAcc += Mathf.Abs(position - num);
+		float newPosition = _startPos + (_startPoint - v2Position.x) / (_tracker.Length * 14f);
+		_tracker.Position = newPosition;
+		_dragAcc += Mathf.Abs(position - newPosition);
 		// Re-anchors only on sub-pixel moves. After that, offsets are measured from the new point
 		// against the old _startPos.
 		if (Mathf.Abs(v2Position.x - _startPoint) < 1f)
@@ -411,10 +402,10 @@ public class scSceneProgram : MonoBehaviour, IDragListener
 		RaycastHit hitInfo;
 		if (Physics.Raycast(ray, out hitInfo, 1000f, Singleton<DataCenter>.Instance.PLPathSelFW))
 		{
-			CAPathSwitch component = hitInfo.collider.GetComponent<CAPathSwitch>();
-			if (component != null)
+			CAPathSwitch pathSwitch = hitInfo.collider.GetComponent<CAPathSwitch>();
+			if (pathSwitch != null)
 			{
-				component.DoSwitch();
+				pathSwitch.DoSwitch();
 			}
 			return false;
 		}

@@ -18,10 +18,10 @@ namespace STAR.AI
         public bool Check()
         {
             PlayerBase camp = TriggerManager.Instance.ActivedPlayer;
-            int num = camp.Money;
+            int money = camp.Money;
             // For example, with low 100 and high 200, money of 100 or 200 fails and 150 passes.
             // Unlike SCPlayerForce, this does not check for a null player.
-            return num > low && num < high;
+            return money > low && money < high;
         }
         #endregion
     }
