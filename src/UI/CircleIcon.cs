@@ -41,8 +41,8 @@ namespace UI
         {
             // Maps progress to a sweep angle, e.g. 3 of 12 seconds gives 0.25*2*pi = pi/2, the
             // second-quadrant boundary.
-            float radian = m_fCDPassedTime / m_fCDTotalTime * 2 * 3.1415927f;
-            if (radian >= 0 && radian < 3.1415927f / 2)
+            float radian = m_fCDPassedTime / m_fCDTotalTime * 2 * Mathf.PI;
+            if (radian >= 0 && radian < Mathf.PI / 2)
             {
                 // a and b are the horizontal and vertical offsets of the sweep point from the
                 // centre, both scaled by the half-width; a non-square icon still sweeps on the
@@ -58,8 +58,8 @@ namespace UI
                 GUIUtility.RotateAroundPivot(angle, pos);
                 GUI.DrawTexture(new Rect(WorldPosition.x + m_v2HalfSize.x + a,
                     WorldPosition.y + m_v2HalfSize.y - b,
-                    ((3.1415927f / 2 - radian) / (3.1415927f / 2)) * m_v2HalfSize.x,
-                    ((3.1415927f / 2 - radian) / (3.1415927f / 2)) * m_v2HalfSize.y),
+                    ((Mathf.PI / 2 - radian) / (Mathf.PI / 2)) * m_v2HalfSize.x,
+                    ((Mathf.PI / 2 - radian) / (Mathf.PI / 2)) * m_v2HalfSize.y),
                     m_texCDArcImageur);
                 GUIUtility.RotateAroundPivot(-angle, pos);
                 GUI.DrawTexture(new Rect(WorldPosition.x + m_v2HalfSize.x,
@@ -78,13 +78,13 @@ namespace UI
                 GUI.DrawTexture(new Rect(WorldPosition.x + m_v2HalfSize.x, WorldPosition.y + m_v2HalfSize.y, m_v2HalfSize.x, m_v2HalfSize.y), m_texCDTriImagedr);
                 GUI.DrawTexture(new Rect(WorldPosition.x + m_v2HalfSize.x, WorldPosition.y + m_v2HalfSize.y, m_v2HalfSize.x, m_v2HalfSize.y), m_texCDArcImagedr);
             }
-            else if (radian >= 3.1415927f / 2 && radian < 3.1415927f)
+            else if (radian >= Mathf.PI / 2 && radian < Mathf.PI)
             {
                 float a = Mathf.Sin(radian) * m_v2HalfSize.x;
                 float b = -Mathf.Cos(radian) * m_v2HalfSize.x;
                 // Unlike the first quadrant, this angle is a radian difference divided by 2 and
                 // then converted to the degrees that the rotation expects.
-                float angle = (radian - 3.1415927f / 2) / 2 * Mathf.Rad2Deg;
+                float angle = (radian - Mathf.PI / 2) / 2 * Mathf.Rad2Deg;
                 Vector2 pos = new Vector2(WorldPosition.x + m_v2HalfSize.x + a / 2, WorldPosition.y + m_v2HalfSize.y + b);
                 GUIUtility.RotateAroundPivot(angle, pos);
                 GUI.DrawTexture(new Rect(WorldPosition.x + m_v2HalfSize.x,
@@ -103,11 +103,11 @@ namespace UI
                 GUI.DrawTexture(new Rect(WorldPosition.x, WorldPosition.y + m_v2HalfSize.y, m_v2HalfSize.x, m_v2HalfSize.y), m_texCDTriImagedl);
                 GUI.DrawTexture(new Rect(WorldPosition.x, WorldPosition.y + m_v2HalfSize.y, m_v2HalfSize.x, m_v2HalfSize.y), m_texCDArcImagedl);
             }
-            else if (radian >= 3.1415927f && radian < 3.1415927f / 2 * 3)
+            else if (radian >= Mathf.PI && radian < Mathf.PI / 2 * 3)
             {
                 float a = -Mathf.Sin(radian) * m_v2HalfSize.x;
                 float b = -Mathf.Cos(radian) * m_v2HalfSize.x;
-                float angle = (radian - 3.1415927f) / 2 * Mathf.Rad2Deg;
+                float angle = (radian - Mathf.PI) / 2 * Mathf.Rad2Deg;
                 Vector2 pos = new Vector2(WorldPosition.x + (m_v2HalfSize.x - a) / 2, WorldPosition.y + m_v2HalfSize.y + b / 2);
                 GUIUtility.RotateAroundPivot(angle, pos);
                 GUI.DrawTexture(new Rect(WorldPosition.x,
@@ -125,12 +125,12 @@ namespace UI
                 GUI.DrawTexture(new Rect(WorldPosition.x, WorldPosition.y, m_v2HalfSize.x, m_v2HalfSize.y), m_texCDTriImageul);
                 GUI.DrawTexture(new Rect(WorldPosition.x, WorldPosition.y, m_v2HalfSize.x, m_v2HalfSize.y), m_texCDArcImageul);
             }
-            else if (radian >= 3.1415927f / 2 * 3 && radian < 3.1415927f * 2)//三角形的切线旋转，求边长。
+            else if (radian >= Mathf.PI / 2 * 3 && radian < Mathf.PI * 2)//三角形的切线旋转，求边长。
             {
                 // Only a shrinking triangle is drawn in the last quadrant. Its width is tan(2*pi -
                 // radian) times the half-height, e.g. at 7/4 pi it equals the half-height and
                 // falls to 0 at 2 pi.
-                float a = Mathf.Tan(3.1415927f * 2 - radian) * m_v2HalfSize.y;
+                float a = Mathf.Tan(Mathf.PI * 2 - radian) * m_v2HalfSize.y;
                 GUI.DrawTexture(new Rect(WorldPosition.x + m_v2HalfSize.x - a,
                    WorldPosition.y, a, m_v2HalfSize.y), m_texCDTriImageul);
             }

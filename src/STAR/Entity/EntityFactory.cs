@@ -22,7 +22,7 @@ namespace STAR.Entity
 		private void _LoadBuffPrototype()
 		{
 			using (StringReader document = new StringReader(
-                Singleton<DownloadManager>.Instance._LoadXML("Config/buff")))
+                Singleton<DownloadManager>.Instance._LoadXML(DataCenter.XML_BUFF)))
 			{
 				XmlReader xmlReader = XmlReader.Create(document);
 
@@ -265,7 +265,7 @@ namespace STAR.Entity
 		private void _LoadEntityData()
 		{
 			using (StringReader document = new StringReader(
-                Singleton<DownloadManager>.Instance._LoadXML("Config/npc")))
+                Singleton<DownloadManager>.Instance._LoadXML(DataCenter.XML_PROTOTYPE)))
 			{
 				XmlReader xmlReader = XmlReader.Create(document);
 				while (xmlReader.Read())
@@ -449,7 +449,7 @@ namespace STAR.Entity
 		private void _LoadSkillData()
 		{
 			using (StringReader document = new StringReader(
-                Singleton<DownloadManager>.Instance._LoadXML("Config/skills")))
+                Singleton<DownloadManager>.Instance._LoadXML(DataCenter.XML_SKILLS)))
 			{
 				XmlReader xmlReader = XmlReader.Create(document);
 

@@ -52,7 +52,7 @@ namespace STAR.Res
                 GameObject ins = GameObject.Instantiate(prefab) as GameObject;
 				// The GFX tag and the path handle let the self-destroy component release this
 				// instance later.
-				ins.tag = "GFX";
+				ins.tag = DataCenter.TAG_GFX;
 				who.AttachEffect(ins.transform, bind);
 				CASelfDestroy of = ins.AddComponent<CASelfDestroy>();
 				of.WaitForDestroy(length);
