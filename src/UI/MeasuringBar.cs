@@ -99,12 +99,13 @@ namespace UI
 			
 			if (m_texInBackgroundImage != null)
 			{
+				bool bVertical = m_eDirection == EDirectionType.uptodown || m_eDirection == EDirectionType.downtoup;
 				GUI.DrawTexture (
 					new Rect (
 						WorldPosition.x + m_v2ProgressPositionOffset.x - (m_eDirection == EDirectionType.righttoleft ? m_iProgressLength : 0),
 						WorldPosition.y + m_v2ProgressPositionOffset.y - (m_eDirection == EDirectionType.downtoup ? m_iProgressLength : 0),
-						(m_eDirection == EDirectionType.uptodown || m_eDirection == EDirectionType.downtoup) ? fProgressImageWidth : (float)m_iProgressLength,
-						(m_eDirection == EDirectionType.uptodown || m_eDirection == EDirectionType.downtoup) ? (float)m_iProgressLength : fProgressImageHeight
+						bVertical ? fProgressImageWidth : (float)m_iProgressLength,
+						bVertical ? (float)m_iProgressLength : fProgressImageHeight
 						),
 					m_texInBackgroundImage);
 			}

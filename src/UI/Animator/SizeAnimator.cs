@@ -88,19 +88,15 @@ namespace UI.Animator
                 // Scale interpolates from (1,1) at the start of each cycle. For example, halfway
                 // to (2,2) gives (1.5,1.5).
                 m_fCurrentSize = m_fStartSize + ((Time.time - m_fStartTime) / m_lTime[m_iSectionIndex]) * (m_lTargetSize[m_iSectionIndex] - m_fStartSize);
-                m_v2PivotPoint = new Vector2(m_frmTarget.WorldPosition.x + m_frmTarget.Size.x / 2, m_frmTarget.WorldPosition.y + m_frmTarget.Size.y / 2);
-                m_mPrevMatrix = GUI.matrix;
-                GUIUtility.ScaleAroundPivot(m_fCurrentSize, m_v2PivotPoint);
-                m_bNeedPause = true;
             }
             else
             {
                 m_fCurrentSize = m_lTargetSize[m_iSectionIndex];
-                m_v2PivotPoint = new Vector2(m_frmTarget.WorldPosition.x + m_frmTarget.Size.x / 2, m_frmTarget.WorldPosition.y + m_frmTarget.Size.y / 2);
-                m_mPrevMatrix = GUI.matrix;
-                GUIUtility.ScaleAroundPivot(m_fCurrentSize, m_v2PivotPoint);
-                m_bNeedPause = true;
             }
+            m_v2PivotPoint = new Vector2(m_frmTarget.WorldPosition.x + m_frmTarget.Size.x / 2, m_frmTarget.WorldPosition.y + m_frmTarget.Size.y / 2);
+            m_mPrevMatrix = GUI.matrix;
+            GUIUtility.ScaleAroundPivot(m_fCurrentSize, m_v2PivotPoint);
+            m_bNeedPause = true;
             // Stages that ended since the last frame are consumed here, each one's target becoming
             // the next stage's start.
             float fCycleStartTime = m_fStartTime;
