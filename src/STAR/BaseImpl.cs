@@ -253,10 +253,8 @@ namespace STAR
                 if (c != null)
                 {
                     this._CreateAndBind(c, this.Home.Path, this.Home.Direction, this.Home.AbsPathDist);
+                    c.EntityTypeFlags |= addFlags;
                 }
-                // When the factory returns null, this line dereferences it. The null guard above
-                // covers only the bind step.
-                c.EntityTypeFlags |= addFlags;
                 return c;
             }
 
@@ -266,8 +264,8 @@ namespace STAR
                 if (c != null)
                 {
                     this._CreateAndBind(c, path, dir, absDist);
+                    c.EntityTypeFlags |= addFlags;
                 }
-                c.EntityTypeFlags |= addFlags;
                 return c;
             }
 
@@ -277,8 +275,8 @@ namespace STAR
                 if (c != null)
                 {
                     this._CreateAndBind(c, refEntity.Path, dir, refEntity.AbsPathDist);
+                    c.EntityTypeFlags |= addFlags;
                 }
-                c.EntityTypeFlags |= addFlags;
                 return c;
             }
 
