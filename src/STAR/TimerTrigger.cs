@@ -30,10 +30,10 @@ namespace STAR
 				_bEnabled = enabled;
 				m_fInterval = fInterval;
 				m_iRepeat = iRepeatCount;
+				_delay = fStartDelay;
 				
 				if (enabled)
 				{
-					_delay = fStartDelay;
 					m_fActive = Scheduler.Now + fStartDelay;
 					Scheduler.Instance.Add(this);	
 				}

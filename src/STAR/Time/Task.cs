@@ -27,9 +27,9 @@ namespace STAR.Time
 		public float ActiveTime	{ get { return _active; } }
 		public float Interval	{ get { return _interval; } }
 		/// <summary>
-		/// A repeat of 0 or below is dead, so -1 never runs and Stop ends a task.
+		/// A repeat of 0 is dead, so -1 runs until Stop ends the task.
 		/// </summary>
-		public bool Alive { get { return _repeat > 0; } }
+		public bool Alive { get { return _repeat != 0; } }
 
 		/// <summary>
 		/// The next time is added to the last scheduled time, not to now, so a late frame causes
