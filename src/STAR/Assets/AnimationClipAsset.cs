@@ -91,9 +91,9 @@ namespace STAR.Assets
                 else
                     _try_embedded = false;
             }
-            // The package is only listened to when it can still move into Waiting. A package that
-            // is already Loading or Loaded does not get this listener here.
-            if (package != null && package.WaitForLoad())
+            // The listener is also registered while the package is Loading or Loaded, which call it
+            // when the load ends or at once.
+            if (package != null && (package.WaitForLoad() || package.state != EPackageState.Error))
                 package.AddListener(this);
         }
 

@@ -73,8 +73,9 @@ namespace STAR.Assets
 				} else
 					_try_embedded = false;
 			}
-			// The listener is only registered while the package can still move into Waiting.
-			if (package != null && package.WaitForLoad ())
+			// The listener is also registered while the package is Loading or Loaded, which call it
+			// when the load ends or at once.
+			if (package != null && (package.WaitForLoad () || package.state != EPackageState.Error))
 				package.AddListener (this);
 		}
 

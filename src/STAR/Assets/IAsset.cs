@@ -84,7 +84,7 @@ namespace STAR.Assets
 				_try_embedded = false;
 			}
 			
-			if (package != null && package.WaitForLoad())
+			if (package != null && (package.WaitForLoad() || package.state != EPackageState.Error))
 			{
 				package.AddListener(this);
 			}
