@@ -399,9 +399,12 @@ namespace STAR.Net
                 case CommunicationEventType.Connected:
                     mState = StateType.READY;
                     // This handler runs on the connect thread, so Broadcast.Stop is called off the
-                    // Unity main thread.
-                    mBroadcast.Stop();
-                    mBroadcast = null;
+                    // Unity main thread. After an earlier connection the broadcast is gone already.
+                    if (mBroadcast != null)
+                    {
+                        mBroadcast.Stop();
+                        mBroadcast = null;
+                    }
                     break;
                 case CommunicationEventType.Recved:
                     {
