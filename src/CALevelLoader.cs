@@ -751,8 +751,7 @@ public class CALevelLoader : MonoBehaviour
 				break;
 			
 			case "UnitID":
-				// UnitID is stored as an SCPlayerForce built from the id attribute.
-				scc.AddCondition(new SCPlayerForce(int.Parse(rd["id"])));
+				scc.AddCondition(new SCUnitID(uint.Parse(rd["id"])));
 				break;
 
 			case "PlayerForce":
