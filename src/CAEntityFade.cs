@@ -11,8 +11,8 @@ public class CAEntityFade : MonoBehaviour
 	public Entity who;
 
 	/// <summary>
-	/// Both fades share the elapsed field and never reset it, so a fade starts wherever the
-	/// previous one stopped.
+	/// Both fades share the elapsed field and do not reset it; Entity.FadeIn and FadeOut set it
+	/// to zero before each start.
 	/// </summary>
 	public void StartFadeIn()
 	{

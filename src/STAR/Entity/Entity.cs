@@ -35,8 +35,8 @@ namespace STAR.Entity
             WalkFlag = EWalkFlags.Ground;
             StateFlag = EStateFlags.Normal;
 			_property = proto._property;
-			// The property object is taken from the prototype and then filtered by the weak
-			// factor, so changes are seen wherever that object is shared.
+			// DynamicPropDef is a struct, so this takes a copy of the prototype's current values,
+			// and only the copy is filtered by the weak factor.
 			_property.ApplyFilter(weak);
 		}
 		
