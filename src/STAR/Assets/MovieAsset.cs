@@ -73,8 +73,8 @@ namespace STAR.Assets
 				} else
 					_try_embedded = false;
 			}
-			// The listener is also registered while the package is Loading or Loaded, which call it
-			// when the load ends or at once.
+			// A Loading package calls the listener when its load ends, and a Loaded one calls it at
+			// once, so both take it too.
 			if (package != null && (package.WaitForLoad () || package.state != EPackageState.Error))
 				package.AddListener (this);
 		}
